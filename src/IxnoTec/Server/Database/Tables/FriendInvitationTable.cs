@@ -1,0 +1,14 @@
+namespace IxnoTec.Server.Database.Tables
+{
+	public class FriendInvitationCollection : AbstractCollection<FriendInvitationEntity>
+	{
+	}
+	
+	public class FriendInvitationEntity : AbstractEntity
+	{
+	}
+	
+	public class FriendInvitationTable : AbstractTable<FriendInvitationEntity, FriendInvitationCollection>
+	{
+	}
+}
