@@ -1,7 +1,7 @@
 using UnityEngine;
 using UnityEngine.UI;
 using Barebones.MasterServer;
-using Barebones.MasterServer.Msf;
+using static Barebones.MasterServer.Msf;
 using IxnoTec.Lib.СhameleonVariables;
 using IxnoTec.Lib.Util;
 using IxnoTec.Server.Modules;

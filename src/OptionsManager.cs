@@ -1,8 +1,7 @@
 using UnityEngine;
 using UnityEngine.UI;
 using Barebones.MasterServer;
-using Barebones.MasterServer.Msf;
-using IxnoTec.Client.MainMenu.Authentication;
+using static Barebones.MasterServer.Msf;
 using IxnoTec.Server.Modules;
 
 public class OptionsManager : MonoBehaviour

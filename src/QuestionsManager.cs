@@ -88,7 +88,7 @@ public class QuestionsManager : MonoBehaviour {
         SoundsManager.Instance.StopSound("Timer Ticking Sound");
 	}
 
-	public void PlayerAnswer (int playerIndex, int answerIndex, int attemptsLeft) {
+	public void PlayerAnswer (int playerIndex, int answerIndex, int attemptsLeft = 0) {
 		playerAnswers[playerIndex - 1] = answerIndex;
 		playerAttempts[playerIndex - 1] = attemptsLeft;
 

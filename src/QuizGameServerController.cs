@@ -1,4 +1,3 @@
-using IxnoTec.Lib.Util.Enums;
 using IxnoTec.Protocol;
 using IxnoTec.Server.Modules;
 using System.Collections;

@@ -106,7 +106,7 @@ public class QuizNetworkManager : NetworkManager {
         }
     }
 
-    public static void DestroyNetworkObjects(bool destroyController)
+    public static void DestroyNetworkObjects(bool destroyController = false)
     {
         if (destroyController && RoomConnector.Instance)
         {

@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.Networking;
-using IxnoTec.Lib.Util.ErrorHandling.Exceptions;
 
 public class QuizPlayerController : NetworkBehaviour {
 
@@ -39,7 +38,7 @@ public class QuizPlayerController : NetworkBehaviour {
         SendData(MatchDataScript.Instance.PlayerDataToArray());
     }
 
-    public void SendData (string[] data)
+    public void SendData (params string[] data)
     {
         CmdPassData(data);
     }
@@ -144,7 +143,7 @@ public class QuizPlayerController : NetworkBehaviour {
 
 
 
-    public void ClientMessage(string[] data) //[Request/Send][data to send]
+    public void ClientMessage(params string[] data) //[Request/Send][data to send]
     {
         CmdClientMessage(data);
     }

@@ -60,5 +60,6 @@ public class RemoteControlPanel : MonoBehaviour
     private IEnumerator ReloadData()
     {
         yield return new WaitForSeconds(1);
+        Barebones.MasterServer.Msf.Client.UserModule.GetUserCount(key, OnDataLoaded);
     }
 }

@@ -1,7 +1,6 @@
 using System;
 using UnityEngine;
 using UnityEngine.UI;
-using IxnoTec.Lib.BoosterConstants;
 using IxnoTec.Lib.Model;
 
 public class ShopCategoryScript : MonoBehaviour

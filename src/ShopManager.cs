@@ -1,6 +1,5 @@
 using System;
-using Barebones.MasterServer.Msf;
-using IxnoTec.Client.MainMenu.Shop;
+using static Barebones.MasterServer.Msf;
 using UnityEngine;
 using IxnoTec.Lib.Model;
 using IxnoTec.Lib.СhameleonVariables;

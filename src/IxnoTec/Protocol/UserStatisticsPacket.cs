@@ -1,7 +1,7 @@
 /*
- * Reports a player's statistics: counters for BaikohPlayed, suggested questions, invited social
+ * Reports a player's statistics: counters for BaikohPlayed, BaikohEarned, suggested questions, invited social
  * friends, duels played and duels won, plus two string-to-string maps, CategoryAnswersDone and
- * CategoryAnswersCorrect. ToBinaryWriter sends six ints and then both maps through the Barebones
+ * CategoryAnswersCorrect. ToBinaryWriter sends seven ints and then both maps through the Barebones
  * writer's dictionary overload. FromBinaryReader reads them back with ReadDictionary in the same
  * order. The default constructor leaves both maps null, so they must be assigned before writing or
  * logging.
@@ -33,6 +33,7 @@ namespace IxnoTec.Protocol
         {
             writer.Write(UserId);
             writer.Write(BaikohPlayed);
+            writer.Write(BaikohEarned);
             writer.Write(SuggestedQuestionsCount);
             writer.Write(CountInvitedSocialFriends);
             writer.Write(DuelsPlayed);
@@ -45,6 +46,7 @@ namespace IxnoTec.Protocol
         {
             UserId = reader.ReadInt32();
             BaikohPlayed = reader.ReadInt32();
+            BaikohEarned = reader.ReadInt32();
             SuggestedQuestionsCount = reader.ReadInt32();
             CountInvitedSocialFriends = reader.ReadInt32();
             DuelsPlayed = reader.ReadInt32();

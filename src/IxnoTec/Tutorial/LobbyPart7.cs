@@ -8,7 +8,6 @@
  */
 using UnityEngine;
 using UnityEngine.UI;
-using IxnoTec.Lib.Audio;
 using IxnoTec.Lib.Util;
 using IxnoTec.Lib;
 

@@ -1,6 +1,5 @@
 using Barebones.MasterServer;
 using IxnoTec.Lib.СhameleonVariables;
-using IxnoTec.Server.Modules.UserClientModule;
 using UnityEngine;
 using UnityEngine.Advertisements;
 

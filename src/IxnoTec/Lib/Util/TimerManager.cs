@@ -96,7 +96,7 @@ namespace IxnoTec.Lib.Util
 
                 if (!task.IsPaused && task.PausedTime > 0)
                 {
-                    task.LeadTime += task.PausedTime;
+                    task.LeadTime += Time.unscaledTime - task.PausedTime;
                     task.PausedTime = -1;
                 }
 
@@ -163,19 +163,23 @@ namespace IxnoTec.Lib.Util
         public bool Pause(uint id)
         {
             TimeTask task;
-            if (!_newTasks.TryGetValue(id, out task)) return false;
+            var tasks = _tasks.ContainsKey(id) ? _tasks : _newTasks;
+            if (!tasks.TryGetValue(id, out task)) return false;
             
             task.IsPaused = true;
             task.PausedTime = Time.unscaledTime;
+            tasks[id] = task;
             return true;
         }
 
         public bool Resume(uint id)
         {
             TimeTask task;
-            if (!_newTasks.TryGetValue(id, out task)) return false;
+            var tasks = _tasks.ContainsKey(id) ? _tasks : _newTasks;
+            if (!tasks.TryGetValue(id, out task)) return false;
 
             task.IsPaused = false;
+            tasks[id] = task;
             return true;
         }
 

@@ -519,6 +519,26 @@ namespace IxnoTec.Server.Modules
             });
         }
 
+        public void GetUserCount(string key, UserCountCallback callback)
+        {
+            if (!Connection.IsConnected)
+            {
+                callback.Invoke(null);
+                return;
+            }
+
+            Connection.SendMessage((short)QuizMasterMessageCodes.UserGetCount, key, (status, response) =>
+            {
+                if (status != ResponseStatus.Success)
+                {
+                    Debug.LogError("GetUserCount error " + status);
+                    callback.Invoke(null);
+                    return;
+                }
+                callback.Invoke(response.AsString());
+            });
+        }
+
         public void GetNews(GetNewsCallback callback)
         {
             if(!Connection.IsConnected)

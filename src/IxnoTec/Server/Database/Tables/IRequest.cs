@@ -1,0 +1,6 @@
+namespace IxnoTec.Server.Database.Tables
+{
+	public interface IRequest
+	{
+	}
+}

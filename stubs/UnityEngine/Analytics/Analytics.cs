@@ -1,0 +1,25 @@
+// Stand-in for Unity Analytics (UnityEngine.Analytics): no service here; every custom event is kept, in order,
+// in Analytics.SentEvents (name and parameters) where the start and tests read it.
+using System.Collections.Generic;
+
+namespace UnityEngine.Analytics
+{
+    public enum AnalyticsResult { Ok }
+
+    public static class Analytics
+    {
+        public static readonly List<KeyValuePair<string, IDictionary<string, object>>> SentEvents =
+            new List<KeyValuePair<string, IDictionary<string, object>>>();
+
+        public static AnalyticsResult CustomEvent(string customEventName)
+        {
+            return CustomEvent(customEventName, null);
+        }
+
+        public static AnalyticsResult CustomEvent(string customEventName, IDictionary<string, object> eventData)
+        {
+            SentEvents.Add(new KeyValuePair<string, IDictionary<string, object>>(customEventName, eventData));
+            return AnalyticsResult.Ok;
+        }
+    }
+}

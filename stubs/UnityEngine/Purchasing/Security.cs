@@ -1,0 +1,30 @@
+// Stand-in for Unity IAP receipt validation (UnityEngine.Purchasing.Security): the tangle data holds no store key,
+// so no receipt can be checked and every receipt is refused with IAPSecurityException.
+using System;
+
+namespace UnityEngine.Purchasing.Security
+{
+    public class IAPSecurityException : Exception
+    {
+        public IAPSecurityException(string message) : base(message) { }
+    }
+
+    public interface IPurchaseReceipt
+    {
+        string productID { get; }
+        DateTime purchaseDate { get; }
+        string transactionID { get; }
+    }
+
+    public class CrossPlatformValidator
+    {
+        public CrossPlatformValidator(byte[] googlePublicKey, byte[] appleRootCert, string appBundleId)
+        {
+        }
+
+        public IPurchaseReceipt[] Validate(string unityIAPReceipt)
+        {
+            throw new IAPSecurityException("No store key to check the receipt against.");
+        }
+    }
+}

@@ -1,0 +1,66 @@
+// Test helper: starts a scene the way the start (Host/) does and drives it with the start's typed commands.
+using System.IO;
+using System.Linq;
+using Barebones.MasterServer;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace Tests
+{
+    public class Game
+    {
+        public readonly StringWriter Log = new StringWriter();
+        private readonly StringWriter output = new StringWriter();
+        private readonly Host.Commands commands;
+
+        public Game(string scene = "Login Scene", string google = null, string vk = null, int seed = 1)
+        {
+            Reset(seed);
+            Engine.Log = Log;
+            GooglePlayGames.PlayGamesPlatform.AccountId = google;
+            com.playGenesis.VkUnityPlugin.VkApi.AccountId = vk;
+            Host.Program.RegisterScenes();
+            if (scene != null)
+                Host.Program.Start(scene, false);
+            commands = new Host.Commands(output);
+        }
+
+        public static QuizMaster Master => MasterServerBehaviour.Master;
+
+        // A fresh engine, logged out and disconnected, Random seeded.
+        public static void Reset(int seed = 1)
+        {
+            if (Msf.Client.Auth.IsLoggedIn)
+                Msf.Client.Auth.LogOut();
+            Msf.Connection.Disconnect();
+            Engine.Reset();
+            Random.InitState(seed);
+            UnityEngine.Purchasing.StandInStore.PaymentApprover = null;
+        }
+
+        // Runs the typed commands; returns what they printed.
+        public string Do(params string[] lines)
+        {
+            output.GetStringBuilder().Clear();
+            foreach (var line in lines)
+                commands.Execute(line);
+            return output.ToString();
+        }
+
+        public string Look(string under = "") => Do("look " + under);
+
+        // Signs in with the Google stand-in from the login scene and waits for the lobby.
+        public static Game InLobby(string account = "g1", int seed = 1)
+        {
+            var game = new Game(google: account, seed: seed);
+            game.Do("click Google Login", "wait 3");
+            Assert.Equal("Lobby Scene", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
+            return game;
+        }
+
+        public static QuizMaster.User User(string account = "g1") =>
+            Master.Users.Values.Single(u => u.PlatformId == account);
+    }
+}
