@@ -74,12 +74,14 @@ namespace Host
         // Prints what a player sees: texts, buttons (with whether they can be pressed), inputs, toggles, scroll views.
         public void Look(string under)
         {
-            var entries = Named(FindShown<Text>().Where(t => t.GetComponentInParent<Button>() == null && t.GetComponentInParent<InputField>() == null)).Select(e => (e.Key, (Component)e.Value))
+            // In the order the objects were made, which is the scenes' hierarchy order.
+            var order = UnityEngine.Object.FindObjectsOfType<Transform>().Select((t, i) => (t, i)).ToDictionary(e => e.t, e => e.i);
+            var entries = Named(FindShown<Text>().Where(t => !Inside<Button>(t.transform) && !Inside<InputField>(t.transform))).Select(e => (e.Key, (Component)e.Value))
                 .Concat(Named(FindShown<Button>()).Select(e => (e.Key, (Component)e.Value)))
                 .Concat(Named(FindShown<InputField>()).Select(e => (e.Key, (Component)e.Value)))
                 .Concat(Named(FindShown<UnityEngine.UI.Toggle>()).Select(e => (e.Key, (Component)e.Value)))
                 .Concat(Named(FindShown<ScrollRect>()).Select(e => (e.Key, (Component)e.Value)))
-                .OrderBy(e => Path(e.Item2.transform), StringComparer.Ordinal);
+                .OrderBy(e => order[e.Item2.transform]);
             foreach (var entry in entries)
             {
                 if (under.Length > 0 && !IsUnder(entry.Item2.transform, under))
@@ -88,7 +90,7 @@ namespace Host
                 var c = entry.Item2;
                 if (c is Button button)
                 {
-                    var label = button.GetComponentInChildren<Text>();
+                    var label = Label(button);
                     output.WriteLine("[button] " + name + (label != null && label.text != "" ? " \"" + label.text + "\"" : "")
                         + (CanPress(button) ? "" : " (disabled)"));
                 }
@@ -106,7 +108,7 @@ namespace Host
 
         private void Click(string name)
         {
-            var button = Find<Button>(name, b => b.GetComponentInChildren<Text>()?.text);
+            var button = Find<Button>(name, b => Label(b)?.text);
             if (!CanPress(button))
             {
                 output.WriteLine("! " + name + " cannot be pressed now");
@@ -156,7 +158,7 @@ namespace Host
 
         private static bool CanPress(Selectable s)
         {
-            if (!s.interactable || !s.isActiveAndEnabled)
+            if (!s.interactable || !Shown(s))
                 return false;
             for (var t = s.transform; t != null; t = t.parent)
             {
@@ -165,6 +167,25 @@ namespace Host
                     return false;
             }
             return true;
+        }
+
+        private static bool Shown(Behaviour b)
+        {
+            return b.enabled && b.gameObject.activeInHierarchy;
+        }
+
+        // A button's label: a Text on one of its children.
+        private static Text Label(Button button)
+        {
+            return FindShown<Text>().FirstOrDefault(t => t.transform.parent == button.transform);
+        }
+
+        private static bool Inside<T>(Transform t) where T : Component
+        {
+            for (t = t.parent; t != null; t = t.parent)
+                if (t.GetComponent<T>() != null)
+                    return true;
+            return false;
         }
 
         private static bool IsUnder(Transform t, string name)
@@ -177,7 +198,7 @@ namespace Host
 
         private static IEnumerable<T> FindShown<T>() where T : Behaviour
         {
-            return UnityEngine.Object.FindObjectsOfType<T>().Where(c => c.isActiveAndEnabled);
+            return UnityEngine.Object.FindObjectsOfType<T>().Where(Shown);
         }
 
         // T by its name in the list that look prints, else by the label it shows.

@@ -102,9 +102,9 @@ namespace Host
             var parts = new AbstractTutorialPart[]
             {
                 CatPart<GamePart1>("Game Part 1", tutorial.transform),
-                Add<GamePart2>("Game Part 2", tutorial.transform),
+                Add<GamePart2>("Game Part 2", tutorial.transform, null, false),
                 CatPart<GamePart3>("Game Part 3", tutorial.transform),
-                Add<GamePart4>("Game Part 4", tutorial.transform),
+                Add<GamePart4>("Game Part 4", tutorial.transform, null, false),
                 CatPart<GamePart5>("Game Part 5", tutorial.transform),
                 Add<GamePart6>("Game Part 6", tutorial.transform, p =>
                 {
@@ -115,7 +115,7 @@ namespace Host
                     }, false);
                     p.Arrow1 = Obj("Arrow 1", p.transform, true, false);
                     p.Arrow2 = Obj("Arrow 2", p.transform, true, false);
-                }),
+                }, false),
             };
             Set(Add<TutorialController>(tutorial), "_parts", parts);
         }
@@ -186,7 +186,7 @@ namespace Host
             return script;
         }
 
-        // A tutorial part with the cat, its cloud, the background that takes the tap and the continue button.
+        // A tutorial part (hidden until shown) with the cat, its cloud, the background that takes the tap and the continue button.
         private static T CatPart<T>(string name, Transform parent) where T : AbstractTutorialPart
         {
             return Add<T>(name, parent, p =>
@@ -198,7 +198,7 @@ namespace Host
                 var cloud = Image(name + " Cloud", p.transform, "Cloud").gameObject;
                 cloud.SetActive(false);
                 Set(p, "Cloud", cloud.GetComponent<RectTransform>());
-            });
+            }, false);
         }
 
         // The result screen that GameManager instantiates at the start of a duel.

@@ -63,6 +63,7 @@ namespace Host
             var startActions = Obj("Start Actions", bottomScroll.content);
             var startCategories = Obj("Start Categories", bottomScroll.content, true, false);
             var startInventory = Inventory("Start", startPanel, startActions.transform, startCategories.transform, Obj("Start Slots", startPanel).transform);
+            // InventoryManager.Init (no selection) has no caller in the scripts: the buttons that show an inventory call it.
             duel.onClick.AddListener(startInventory.Init);
             start.StartInventory = startInventory;
             start.InventoryPanels = new[] { startActions, startCategories };
@@ -92,7 +93,9 @@ namespace Host
             var shopObject = Obj("Shop", canvas);
             Add<Animation>(shopObject);
             var shop = Add<ShopManager>(shopObject);
-            Set(shop, "_iap", Add<Purchuser>(shopObject));
+            var iap = Add<Purchuser>(shopObject);
+            Set(shop, "_iap", iap);
+            Button("Restore Purchases", shopObject.transform, iap.RestorePurchases);
             string[] tabs = { "Boosters", "Categories", "Gloves", "Raccoons" };
             shop.CategoryCircles = new GameObject[tabs.Length];
             shop.ItemCategoryPanels = new GameObject[tabs.Length];
@@ -592,8 +595,8 @@ namespace Host
 
         private static List<GameObject> Quotes(Transform holder, int first, int count)
         {
-            return Enumerable.Range(first + 1, count).Select(i => Image("Quote " + i, holder, "Quote " + i).gameObject)
-                .Select(q => { q.SetActive(false); return q; }).ToList();
+            return Enumerable.Range(first + 1, count)
+                .Select(i => Add<UI.Image>("Quote " + i, holder, q => q.sprite = Sprite("Quote " + i), false).gameObject).ToList();
         }
 
         private static SuggestQuestionAnswerScript Answer(string name, Transform parent)

@@ -4,6 +4,7 @@
 using System;
 using System.Globalization;
 using Barebones.MasterServer;
+using NLog;
 using UnityEngine;
 
 namespace Host
@@ -37,6 +38,8 @@ namespace Host
                 }
             }
 
+            // The game's NLog loggers (the game server's room log) write to standard output too.
+            NLog.LogManager.Setup().LoadConfiguration(c => c.ForLogger().FilterMinLevel(NLog.LogLevel.Debug).WriteToConsole());
             RegisterScenes();
             Start(scene, server);
             var commands = new Commands(Console.Out);

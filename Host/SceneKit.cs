@@ -47,7 +47,7 @@ namespace Host
             return target;
         }
 
-        // The main camera that Camera.main finds.
+        // The camera that Camera.main finds by its tag.
         public static Camera MainCamera()
         {
             var go = Obj("Main Camera", null, false);
@@ -83,8 +83,8 @@ namespace Host
         public static Button Button(string name, Transform parent, UnityAction onClick = null, string label = null, bool active = true)
         {
             var go = Obj(name, parent, true, active);
-            var image = Add<Image>(go);
-            var button = Add<Button>(go, b => b.targetGraphic = image);
+            Add<Image>(go);
+            var button = Add<Button>(go);
             if (label != null)
                 Text("Text", go.transform, label);
             if (onClick != null)
@@ -106,9 +106,7 @@ namespace Host
 
         public static Toggle Toggle(string name, Transform parent, bool isOn, UnityAction<bool> onValueChanged = null)
         {
-            var go = Obj(name, parent);
-            var toggle = Add<Toggle>(go, t => t.isOn = isOn);
-            toggle.graphic = Image("Checkmark", go.transform);
+            var toggle = Add<Toggle>(name, parent, t => t.isOn = isOn);
             if (onValueChanged != null)
                 toggle.onValueChanged.AddListener(onValueChanged);
             return toggle;

@@ -1,4 +1,3 @@
-using UnityEngine;
 using Barebones.MasterServer;
 using IxnoTec.Lib;
 using IxnoTec.Tutorial;

@@ -1,6 +1,7 @@
 // Test helper: starts a scene the way the start (Host/) does and drives it with the start's typed commands.
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using Barebones.MasterServer;
 using UnityEngine;
 using Xunit;
@@ -15,9 +16,10 @@ namespace Tests
         private readonly StringWriter output = new StringWriter();
         private readonly Host.Commands commands;
 
-        public Game(string scene = "Login Scene", string google = null, string vk = null, int seed = 1)
+        public Game(string scene = "Login Scene", string google = null, string vk = null, int seed = 1, string prefs = null)
         {
             Reset(seed);
+            Engine.PlayerPrefsPath = prefs;
             Engine.Log = Log;
             GooglePlayGames.PlayGamesPlatform.AccountId = google;
             com.playGenesis.VkUnityPlugin.VkApi.AccountId = vk;
@@ -38,6 +40,10 @@ namespace Tests
             Engine.Reset();
             Random.InitState(seed);
             UnityEngine.Purchasing.StandInStore.PaymentApprover = null;
+            UnityEngine.Analytics.Analytics.SentEvents.Clear();
+            // The store is set up once a process, as on a device: each test starts as a fresh process.
+            foreach (var name in new[] { "_storeController", "_storeExtensionProvider" })
+                typeof(IxnoTec.Client.Purchase.Purchuser).GetField(name, BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
         }
 
         // Runs the typed commands; returns what they printed.
@@ -52,12 +58,28 @@ namespace Tests
         public string Look(string under = "") => Do("look " + under);
 
         // Signs in with the Google stand-in from the login scene and waits for the lobby.
-        public static Game InLobby(string account = "g1", int seed = 1)
+        public static Game InLobby(string account = "g1", int seed = 1, string prefs = null)
         {
-            var game = new Game(google: account, seed: seed);
+            var game = new Game(google: account, seed: seed, prefs: prefs);
             game.Do("click Google Login", "wait 3");
             Assert.Equal("Lobby Scene", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
             return game;
+        }
+
+        // A player who named himself and skipped the lobby tutorial (with its reward).
+        public static Game Veteran(string account = "g1", int seed = 1)
+        {
+            var game = InLobby(account, seed);
+            game.Do("type Nickname Енот", "click Nickname OK", "wait 5", "click Skip Tutorial", "wait 2");
+            Assert.True(GamePrefs.LobbyTutorialEnded);
+            return game;
+        }
+
+        // Back to the lobby, as from a finished duel or Baikoh.
+        public void ReloadLobby()
+        {
+            SceneLoader.LoadLobbyScene();
+            Do("wait 2");
         }
 
         public static QuizMaster.User User(string account = "g1") =>

@@ -29,8 +29,6 @@ namespace UnityEngine
 
         public Transform transform { get { return _transform; } }
 
-        public GameObject gameObject { get { return this; } }
-
         public bool activeSelf { get { return activeSelfField; } }
 
         public bool activeInHierarchy

@@ -100,8 +100,7 @@ namespace UnityEngine
     {
         public static Object Clone(Object original, Transform parent)
         {
-            GameObject source = original as GameObject ?? (original as Component)?.gameObject;
-            if (source == null) return CopyPlain(original);
+            GameObject source = original as GameObject ?? ((Component)original).gameObject;
             var map = new Dictionary<Object, Object>();
             Engine.deferAwake++;
             GameObject copy;
@@ -135,9 +134,7 @@ namespace UnityEngine
                 map[c] = nc;
             }
             foreach (Transform child in source.transform.children)
-            {
                 CloneTree(child.gameObject, map).transform.SetParent(go.transform, false);
-            }
             return go;
         }
 
@@ -150,14 +147,6 @@ namespace UnityEngine
             {
                 rt.anchorMin = rf.anchorMin; rt.anchorMax = rf.anchorMax; rt.pivot = rf.pivot; rt.sizeDelta = rf.sizeDelta;
             }
-        }
-
-        private static Object CopyPlain(Object original)
-        {
-            var copy = (Object)Activator.CreateInstance(original.GetType(), true);
-            CopyFields(original, copy, new Dictionary<Object, Object>());
-            copy.name = original.name + "(Clone)";
-            return copy;
         }
 
         private static readonly Type[] engineOwned = { typeof(Object), typeof(Component), typeof(Behaviour), typeof(MonoBehaviour) };

@@ -16,6 +16,8 @@ namespace UnityEngine
 
         public Transform GetChild(int index) { return children[index]; }
 
+        public int GetSiblingIndex() { return _parent == null ? 0 : _parent.children.IndexOf(this); }
+
         public void SetParent(Transform newParent) { SetParent(newParent, true); }
 
         public void SetParent(Transform newParent, bool worldPositionStays)
