@@ -71,7 +71,8 @@ namespace Host
             Frames((int)Math.Ceiling(seconds / FrameStep));
         }
 
-        // Prints what a player sees: texts, buttons (with whether they can be pressed), inputs, toggles, scroll views.
+        // Prints what a player sees: texts, buttons (with their sprite and whether they can be pressed), inputs,
+        // toggles, scroll views and the pictures that show a state.
         public void Look(string under)
         {
             // In the order the objects were made, which is the scenes' hierarchy order.
@@ -81,6 +82,7 @@ namespace Host
                 .Concat(Named(FindShown<InputField>()).Select(e => (e.Key, (Component)e.Value)))
                 .Concat(Named(FindShown<UnityEngine.UI.Toggle>()).Select(e => (e.Key, (Component)e.Value)))
                 .Concat(Named(FindShown<ScrollRect>()).Select(e => (e.Key, (Component)e.Value)))
+                .Concat(Named(FindShown<Image>().Where(i => i.sprite != null && i.GetComponent<Button>() == null)).Select(e => (e.Key, (Component)e.Value)))
                 .OrderBy(e => order[e.Item2.transform]);
             foreach (var entry in entries)
             {
@@ -91,7 +93,9 @@ namespace Host
                 if (c is Button button)
                 {
                     var label = Label(button);
+                    var image = button.GetComponent<Image>();
                     output.WriteLine("[button] " + name + (label != null && label.text != "" ? " \"" + label.text + "\"" : "")
+                        + (image != null && image.sprite != null ? " <" + image.sprite.name + ">" : "")
                         + (CanPress(button) ? "" : " (disabled)"));
                 }
                 else if (c is InputField input)
@@ -101,6 +105,8 @@ namespace Host
                 else if (c is ScrollRect scroll)
                     output.WriteLine("[scroll] " + name + " at " + scroll.normalizedPosition.x.ToString("0.##", CultureInfo.InvariantCulture)
                         + " " + scroll.normalizedPosition.y.ToString("0.##", CultureInfo.InvariantCulture));
+                else if (c is Image shown)
+                    output.WriteLine("[image] " + name + ": " + shown.sprite.name);
                 else if (c is Text text && text.text != "")
                     output.WriteLine("[text] " + name + ": " + text.text.Replace("\n", " / "));
             }
@@ -225,6 +231,9 @@ namespace Host
                     string key = c.name;
                     for (var p = c.transform.parent; p != null && group.Count(o => Suffix(o.transform, key)) > 1; p = p.parent)
                         key = p.name + "/" + key;
+                    // Copies that share their whole path (rows a script instantiates) go by their name and #N.
+                    if (group.Count(o => Suffix(o.transform, key)) > 1)
+                        key = c.name;
                     Add(result, key, c);
                 }
             }

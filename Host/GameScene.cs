@@ -17,10 +17,9 @@ namespace Host
             var canvas = Add<Canvas>("Canvas", null).transform;
             Add<AvatarManager>(Obj("Avatar Manager", null, false), m => m.AvatarsStore = Load<AvatarsStore>("AvatarsStore"));
 
-            var game = Obj("Game Manager", null, false);
-            Add<GameManager>(game, g => g.GameSceneFinishUI = FinishPrefab().transform);
+            Add<GameManager>(Obj("Game Manager", null, false), g => g.GameSceneFinishUI = FinishPrefab().transform);
 
-            var categories = Add<CategoriesManager>(Obj("Categories", null, false), c =>
+            Add<CategoriesManager>(Obj("Categories", null, false), c =>
             {
                 c.CategoryNames = CategoriesStore.IsInitialized() ? CategoriesStore.GetAllNames().ToArray()
                     : Enumerable.Range(1, 12).Select(i => "Category " + i).ToArray();
@@ -80,7 +79,7 @@ namespace Host
                 t.TimerImage = Image("Timer Image", t.transform);
             });
 
-            var boosters = Add<BoostersManager>(Obj("Boosters Manager", null, false), b =>
+            Add<BoostersManager>(Obj("Boosters Manager", null, false), b =>
             {
                 b.BoosterSprites = Enumerable.Range(0, 9).Select(i => Sprite(((EquipmentList)i).ToString())).ToArray();
                 b.BoostersUI = Obj("Boosters", canvas).transform;
@@ -123,7 +122,7 @@ namespace Host
         private static PlayerScript Player(string name, Transform canvas, int index)
         {
             var go = Obj(name, canvas);
-            var player = Add<PlayerScript>(go, p =>
+            return Add<PlayerScript>(go, p =>
             {
                 p.PlayerIndex = index;
                 p.IsPrimary = index == 1;
@@ -144,7 +143,6 @@ namespace Host
                     m.StateImages = Enumerable.Range(1, 5).Select(i => Image(name + " Round " + i, m.transform, "Answer State 0")).ToArray();
                 });
             });
-            return player;
         }
 
         // An answer panel in the shape AnswerPanelScript reads: child 0 holds the button, two triangles and the text.
@@ -206,7 +204,7 @@ namespace Host
         {
             var prefab = Prefab("Game Finish UI");
             var t = prefab.transform;
-            var finish = Add<GameSceneFinishManager>(prefab, f =>
+            Add<GameSceneFinishManager>(prefab, f =>
             {
                 f.CatReactionPanels = new[] { "Cat Won", "Cat Lost", "Cat Disconnected" }
                     .Select(n => Obj(n, t, true, false)).ToArray();

@@ -31,7 +31,8 @@ namespace Host
             });
             Add<FakeGuestLoginScript>(Obj("Guest Login", null, false));
 
-            var panel = Obj("Remote Control Panel", canvas);
+            // The admin panel asks for the counts once it starts, so the connect button shows it.
+            var panel = Obj("Remote Control Panel", canvas, true, false);
             Add<RemoteControlPanel>(panel, p =>
             {
                 Set(p, "_panel", panel.AddComponent<Image>());
@@ -41,6 +42,7 @@ namespace Host
                 Set(p, "getGamesButton", Button("Get Games", panel.transform, null, "Games"));
                 Set(p, "key", "quiz-admin");
             });
+            connector.GetComponent<BasicsClientConnector>().ConnectBtn.onClick.AddListener(() => panel.SetActive(true));
         }
     }
 }

@@ -46,12 +46,17 @@ namespace Tests
                 typeof(IxnoTec.Client.Purchase.Purchuser).GetField(name, BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
         }
 
-        // Runs the typed commands; returns what they printed.
+        // Runs the typed commands; returns what they printed. A command the screen cannot take fails the test.
         public string Do(params string[] lines)
         {
             output.GetStringBuilder().Clear();
             foreach (var line in lines)
+            {
+                int start = output.GetStringBuilder().Length;
                 commands.Execute(line);
+                var sb = output.GetStringBuilder();
+                Assert.False(sb.ToString(start, sb.Length - start).StartsWith("! "), line + ": " + output);
+            }
             return output.ToString();
         }
 

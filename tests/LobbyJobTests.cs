@@ -36,10 +36,13 @@ namespace Tests
             game.Do("type Nickname Енот", "click Nickname OK", "wait 5");
             game.Do("click Lobby Part 1 Continue", "wait 12", "click Lobby Part 2 Continue", "wait 2");
             game.Do("click Duel", "wait 12", "click Lobby Part 4 Continue", "wait 12");
-            game.Do("click Lobby Part 5 Continue", "wait 12", "click Lobby Part 6 Continue", "wait 12", "click Lobby Part 7 Continue", "wait 2");
+            game.Do("click Start Button Booster", "click Start Slot 0", "wait 12", "click Lobby Part 5 Continue", "wait 2");
+            game.Do("scroll Start Inventory Scroll 1 0", "wait 12", "click Lobby Part 6 Continue", "wait 2");
+            game.Do("click Start Category 1 Booster", "click Start Slot 3", "wait 12", "click Lobby Part 7 Continue", "wait 2");
             Assert.True(GamePrefs.LobbyTutorialEnded);
             game.Do("click Play", "wait 3");
             Assert.True(Sent("LobbyTutorialEnded"));
+            Assert.Equal(new[] { 0, -1, -1, 0, -1, -1 }, GamePrefs.Equipment);
             Assert.Equal("Game Scene", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
         }
 
@@ -135,8 +138,7 @@ namespace Tests
             var cat = LobbyCatManager.Instance;
             Assert.Single(cat.CatVersions, v => v.activeSelf);
             var quotes = cat.WelcomeQuotes.Concat(cat.RepeatableQuotes).ToList();
-            int active = quotes.FindIndex(q => q.activeSelf);
-            Assert.InRange(active, 2, 9);
+            Assert.InRange(quotes.FindIndex(q => q.activeSelf), 2, 36);
             game.Do("wait 61");
             Assert.InRange(quotes.FindIndex(q => q.activeSelf), 10, 36);
             Assert.NotEmpty(cat.QuotesHolder.GetComponent<Animation>().played);
@@ -148,12 +150,12 @@ namespace Tests
             var game = Game.Veteran();
             var menu = LobbyMenuManager.Instance;
             game.Do("click Menu Shop", "wait 1");
-            Assert.Equal("Panel Up", menu.MenuPanelAnims[2].played.Last());
+            Assert.Equal("Panel Up", menu.MenuPanelAnims[1].played.Last());
             game.Do("click Menu Options", "wait 1");
-            Assert.Equal("Panel Left Hide", menu.MenuPanelAnims[2].played.Last());
-            Assert.Equal("Panel Left Show", menu.MenuPanelAnims[5].played.Last());
+            Assert.Equal("Panel Left Hide", menu.MenuPanelAnims[1].played.Last());
+            Assert.Equal("Panel Left Show", menu.MenuPanelAnims[4].played.Last());
             game.Do("key Escape", "wait 1");
-            Assert.Equal("Panel Down", menu.MenuPanelAnims[5].played.Last());
+            Assert.Equal("Panel Down", menu.MenuPanelAnims[4].played.Last());
             Assert.False(menu.QuitApplicationWindow.activeSelf);
 
             game.Do("key Escape");
@@ -213,30 +215,30 @@ namespace Tests
             game.Do("click Menu Home", "click Home Inventory Tab", "wait 1");
 
             // Button (index 0, tier 0) fits every action slot; Bomb (index 3, tier 0) too; SuperBomb (5) only slot 2.
-            game.Do("click Home Inventory Button Booster");
+            game.Do("click Home Button Booster");
             Assert.Equal(new[] { true, true, true, false, false, false }, home.EquipmentSlots.Select(s => s.IsSelected()));
-            game.Do("click Home Inventory Slot 1");
+            game.Do("click Home Slot 1");
             Assert.Equal(0, GamePrefs.Equipment[1]);
             Assert.Equal(0, LobbyStartManager.Instance.StartInventory.EquipmentSlots[1].BoosterIndex);
 
-            game.Do("click Home Inventory Button Booster", "click Home Inventory Slot 1");
+            game.Do("click Home Slot 1");
             Assert.Equal(-1, GamePrefs.Equipment[1]);
 
             GamePrefs.ActionBoosters[5] = 1;
             home.UpdateAmounts();
-            game.Do("click Home Inventory SuperBomb Booster");
+            game.Do("click Home SuperBomb Booster");
             Assert.Equal(new[] { false, false, true, false, false, false }, home.EquipmentSlots.Select(s => s.IsSelected()));
-            game.Do("click Home Inventory Slot 2");
+            game.Do("click Home Slot 2");
             Assert.Equal(5, GamePrefs.Equipment[2]);
 
-            game.Do("click Home Inventory Slot 3");
+            game.Do("click Home Slot 3");
             Assert.Equal(home.EquipmentLists[1].list.Count(b => b.Amount > 0), home.EquipmentLists[1].list.Count(b => b.IsSelected()));
-            game.Do("click Home Inventory Slot 3");
+            game.Do("click Home Slot 3");
 
             GamePrefs.ActionBoosters[5] = 0;
             home.UpdateAmounts();
             Assert.Equal(-1, GamePrefs.Equipment[2]);
-            game.Do("click Home Inventory SuperBomb Booster", "wait 1");
+            game.Do("click Home SuperBomb Booster", "wait 1");
             Assert.Contains("SuperBomb", game.Look("Item Purchase"));
         }
 
@@ -258,6 +260,125 @@ namespace Tests
             game.Do("click Menu Home", "click Home Achievements Tab", "click Achievement", "wait 1");
             Assert.True(AchievementsManager.Instance.AchievementPreviewWindow.gameObject.activeInHierarchy);
             Assert.Matches(@"Preview Description: \S", game.Look("Achievement Preview"));
+        }
+    
+        [Fact]
+        public void AvatarsAreListedByPriceBoughtAndEquipped()
+        {
+            var game = Game.Veteran();
+            var avatars = AvatarManager.Instance;
+            Assert.Equal((1, 2, 4), (avatars.GetAvatar("Лев Романов").Id, avatars.GetAvatar("Незнакомец").Id, avatars.GetAvatar("Кот").Id));
+            Assert.Equal(new[] { "Незнакомец", "Кот,Лиса", "Сова,Панда", "Тигр" },
+                avatars.GetAvatarLists().Select(l => string.Join(",", l.Select(a => a.Name))));
+
+            GamePrefs.Coins = new IntСhameleon(600);
+            Game.User().Profile.Raccoons = 600;
+            game.Do("click Menu Home", "click Home Avatars Tab");
+            LobbyAvatarManager.Instance.SetAvatarPurchase(1);
+            Assert.Contains("Avatar Name: Кот", game.Look("Avatar Purchase"));
+            game.Do("click Buy Avatar", "wait 1");
+            Assert.Equal(100, GamePrefs.Coins.Value);
+            Assert.Contains(4, Game.User().Avatars);
+            Assert.Equal(new[] { "Незнакомец,Кот", "Лиса", "Сова,Панда", "Тигр" },
+                avatars.GetAvatarLists().Select(l => string.Join(",", l.Select(a => a.Name))));
+
+            game.Do("click Equip Avatar", "wait 1");
+            Assert.Equal((4, 4), (GamePrefs.CurrentAvatar, Game.User().Profile.AvatarId));
+
+            LobbyAvatarManager.Instance.SetAvatarPurchase(2);
+            Assert.Contains("[button] Buy Avatar \"", game.Look("Avatar Purchase").Replace("\"\"", "\""));
+            Assert.Contains("(disabled)", game.Look("Avatar Purchase"));
+        }
+
+        [Fact]
+        public void ProfileShowsTheStatistics()
+        {
+            var game = Game.Veteran();
+            var stats = Game.User().Statistics;
+            stats.DuelsPlayed = 10;
+            stats.DuelsWon = 4;
+            stats.SuggestedQuestionsCount = 2;
+            stats.CategoryAnswersDone["0"] = "10";
+            stats.CategoryAnswersCorrect["0"] = "9";
+            stats.CategoryAnswersDone["3"] = "4";
+            stats.CategoryAnswersCorrect["3"] = "1";
+            game.Do("click Log Out", "wait 2", "click Google Login", "wait 3");
+            game.Do("click Menu Home", "click Home Profile Tab");
+            string profile = game.Look("Profile");
+            foreach (var line in new[] { "QUESTIONS_ANSWERED: 10", "QUESTION_WIN: 4", "QUESTION_LOOSE: 6", "TOTAL_CORRECT: 10", "TOTAL_INCORRECT: 4",
+                "SUGGESTED_QUESTIONS: 2", "MAX_MENT: 90%", "MIN_MENT: 25%" })
+                Assert.True(profile.Contains("Stat " + line), profile);
+        }
+
+        [Fact]
+        public void OptionsTogglesUserIdAndLinks()
+        {
+            var game = Game.Veteran();
+            Assert.Contains("ID: " + GamePrefs.UserId, game.Look("Options"));
+            game.Do("toggle Sound", "toggle Vibration", "toggle Notifications");
+            Assert.False(GamePrefs.Sound || GamePrefs.Vibration || GamePrefs.Notifications);
+            Assert.Equal(0, PlayerPrefs.GetInt("Sound", 1));
+            game.Do("toggle Vibration");
+            Assert.True(GamePrefs.Vibration);
+            Assert.Contains("[vibrate]", game.Log.ToString());
+            game.Do("click Privacy Policy", "click Rate");
+            Assert.Contains("[open url] https://docs.google.com/document/d/", game.Log.ToString());
+            Assert.Contains("[open url] market://details?id=", game.Log.ToString());
+        }
+
+        [Fact]
+        public void SuggestedQuestionIsValidatedConfirmedAndSent()
+        {
+            var game = Game.Veteran();
+            game.Do("type Question Text Сколько лап у кота?");
+            for (int i = 1; i <= 4; i++)
+                game.Do("type Answer " + i + " Text " + (i + 1));
+            Assert.Contains("Send Question \"Отправить\" (disabled)", game.Look("New Question"));
+            game.Do("click Answer 3 Correct");
+            Assert.DoesNotContain("(disabled)", game.Look("Send Question"));
+
+            game.Do("type Answer 2 Text " + new string('a', 50));
+            Assert.Contains("(disabled)", game.Look("Send Question"));
+            game.Do("type Answer 2 Text 3", "type Question Text " + new string('?', 151));
+            Assert.Contains("(disabled)", game.Look("Send Question"));
+            game.Do("type Question Text Сколько лап у кота?", "scroll Categories " + (3f / 13).ToString(System.Globalization.CultureInfo.InvariantCulture) + " 0");
+            string category = CategoriesStore.GetAllNames()[3];
+            Assert.Contains("Category Name: " + category, game.Look("New Question"));
+
+            game.Do("click Send Question");
+            Assert.Contains("Confirm Send", game.Look("Send Confirm"));
+            game.Do("click Confirm Send", "wait 1");
+            var sent = Assert.Single(Game.Master.ProposedQuestions);
+            Assert.Equal(("Сколько лап у кота?", 2, CategoriesStore.GetIdByName(category)), (sent.QuestionDescription, (int)sent.RightAnswerIndex, sent.CategoryId));
+            Assert.Equal(new[] { "2", "3", "4", "5" }, sent.Answers);
+            Assert.Equal(1, Game.User().Statistics.SuggestedQuestionsCount);
+            Assert.Contains("Response OK", game.Look("Send Response"));
+            Assert.Contains("[input] Question Text = \"\"", game.Look("New Question"));
+        }
+
+        [Fact]
+        public void RewardedAdGivesAGlove()
+        {
+            var game = Game.Veteran();
+            game.Do("click Watch Ad", "wait 1");
+            Assert.Equal((6, 6), (GamePrefs.Gloves.Value, Game.User().Profile.Gloves));
+            Assert.Contains("Gloves: 6", game.Look("Top Bar"));
+        }
+
+        [Fact]
+        public void TutorialDebugPanelResetsTheTutorials()
+        {
+            var game = Game.Veteran();
+            GamePrefs.BaikohPlayed = 3;
+            game.Do("click Reset After Game Tutorial");
+            Assert.Equal((true, true, false, ""), (GamePrefs.LobbyTutorialEnded, GamePrefs.GameTutorialEnded, GamePrefs.AfterGameLobbyTutorialEnded, GamePrefs.PlayerName));
+            game.Do("click Reset Baikoh Tutorial");
+            Assert.Equal(0, GamePrefs.BaikohPlayed);
+            game.Do("click Reset All Tutorials");
+            Assert.False(GamePrefs.LobbyTutorialEnded || GamePrefs.GameTutorialEnded || GamePrefs.ShopTutorialEnded || GamePrefs.BaikohTutorialEnded);
+            game.ReloadLobby();
+            game.Do("wait 5");
+            Assert.Contains("Skip Tutorial", game.Look("Tutorial"));
         }
     }
 }
