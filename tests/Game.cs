@@ -16,7 +16,7 @@ namespace Tests
         private readonly StringWriter output = new StringWriter();
         private readonly Host.Commands commands;
 
-        public Game(string scene = "Login Scene", string google = null, string vk = null, int seed = 1, string prefs = null)
+        public Game(string scene = "Login Scene", string google = null, string vk = null, int seed = 1, string prefs = null, bool server = false)
         {
             Reset(seed);
             Engine.PlayerPrefsPath = prefs;
@@ -25,7 +25,7 @@ namespace Tests
             com.playGenesis.VkUnityPlugin.VkApi.AccountId = vk;
             Host.Program.RegisterScenes();
             if (scene != null)
-                Host.Program.Start(scene, false);
+                Host.Program.Start(scene, server);
             commands = new Host.Commands(output);
         }
 
@@ -41,9 +41,10 @@ namespace Tests
             Random.InitState(seed);
             UnityEngine.Purchasing.StandInStore.PaymentApprover = null;
             UnityEngine.Analytics.Analytics.SentEvents.Clear();
-            // The store is set up once a process, as on a device: each test starts as a fresh process.
+            // The store is set up and the cat says welcome once a process: each test starts as a fresh process.
             foreach (var name in new[] { "_storeController", "_storeExtensionProvider" })
                 typeof(IxnoTec.Client.Purchase.Purchuser).GetField(name, BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+            typeof(LobbyCatManager).GetField("welcomeSaid", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
         }
 
         // Runs the typed commands; returns what they printed. A command the screen cannot take fails the test.

@@ -1,5 +1,6 @@
 // Jobs 8-22 and 29: the lobby, driven with the start's typed commands.
 using System;
+using System.IO;
 using System.Linq;
 using System.Text.RegularExpressions;
 using IxnoTec.Client.Analytics;
@@ -136,9 +137,14 @@ namespace Tests
         {
             var game = Game.Veteran();
             var cat = LobbyCatManager.Instance;
-            Assert.Single(cat.CatVersions, v => v.activeSelf);
+            var version = Assert.Single(cat.CatVersions, v => v.activeSelf);
             var quotes = cat.WelcomeQuotes.Concat(cat.RepeatableQuotes).ToList();
-            Assert.InRange(quotes.FindIndex(q => q.activeSelf), 2, 36);
+            Assert.InRange(quotes.FindIndex(q => q.activeSelf), 2, 9);
+            var eyes = version.GetComponentsInChildren<Transform>().First(t => t.name == "Eyes");
+            var away = Enumerable.Range(0, 24).Select(i => { game.Do("wait 0.5"); return Vector2.Distance(eyes.localPosition, Vector2.zero); }).ToList();
+            Assert.Contains(away, d => Math.Abs(d - 4) < 0.01f);
+            Assert.Contains(away, d => d < 0.01f);
+            Assert.NotEmpty(version.GetComponentsInChildren<Animation>().First(a => a.name == "Mouth").played);
             game.Do("wait 61");
             Assert.InRange(quotes.FindIndex(q => q.activeSelf), 10, 36);
             Assert.NotEmpty(cat.QuotesHolder.GetComponent<Animation>().played);
@@ -158,6 +164,9 @@ namespace Tests
             Assert.Equal("Panel Down", menu.MenuPanelAnims[4].played.Last());
             Assert.False(menu.QuitApplicationWindow.activeSelf);
 
+            game.Do("click Duel", "key Escape");
+            Assert.False(LobbyStartManager.Instance.StartPanel.activeSelf);
+            Assert.Contains("[button] Duel", game.Look("Main"));
             game.Do("key Escape");
             Assert.True(menu.QuitApplicationWindow.activeSelf);
             game.Do("click Quit No");
@@ -167,22 +176,41 @@ namespace Tests
         }
 
         [Fact]
-        public void ShopSellsABoosterForRaccoonsAndRefusesWhenShort()
+        public void ShopSellsABoosterForRaccoonsAtHalfPriceDuringAnEventAndRefusesWhenShort()
         {
-            var game = Game.Veteran();
-            int price = GamePrefs.BoostersPrices[3] / (TemporaryEventManager.Instance.GetCurrentEvent() != null ? 2 : 1);
-            game.Do("click Shop Item Bomb");
-            Assert.Contains("[text] Item Price: " + price, game.Look("Item Purchase"));
-            game.Do("click Buy Item", "wait 1");
-            Assert.Equal(3, GamePrefs.ActionBoosters[3]);
-            Assert.Equal(300 - price, GamePrefs.Coins.Value);
-            Assert.Equal((3, 300 - price), (Game.User().Boosters[3], Game.User().Profile.Raccoons));
-            Assert.Contains("Raccoons: " + (300 - price), game.Look("Top Bar"));
+            // The shipped resources with a sale running today.
+            string shipped = Engine.ResourcesPath, resources = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N"));
+            foreach (var file in Directory.GetFiles(shipped, "*", SearchOption.AllDirectories))
+            {
+                string copy = Path.Combine(resources, Path.GetRelativePath(shipped, file));
+                Directory.CreateDirectory(Path.GetDirectoryName(copy));
+                File.Copy(file, copy);
+            }
+            File.WriteAllText(Path.Combine(resources, "TemporaryEvents.json"), "{\"Array\": [{\"Name\": \"Распродажа\", \"Start\": \""
+                + DateTime.Now.ToString("yyyy-MM-dd") + "\", \"End\": \"" + DateTime.Now.AddDays(2).ToString("yyyy-MM-dd") + "\"}]}");
+            Engine.ResourcesPath = resources;
+            try
+            {
+                var game = Game.Veteran();
+                int price = GamePrefs.BoostersPrices[3] / 2;
+                game.Do("click Shop Item Bomb");
+                Assert.Contains("[text] Item Price: " + price, game.Look("Item Purchase"));
+                game.Do("click Buy Item", "wait 1");
+                Assert.Equal(3, GamePrefs.ActionBoosters[3]);
+                Assert.Equal(300 - price, GamePrefs.Coins.Value);
+                Assert.Equal((3, 300 - price), (Game.User().Boosters[3], Game.User().Profile.Raccoons));
+                Assert.Contains("Raccoons: " + (300 - price), game.Look("Top Bar"));
 
-            GamePrefs.Coins = new IntСhameleon(price - 1);
-            game.Do("click Shop Item Bomb", "click Buy Item", "wait 1");
-            Assert.Equal(3, GamePrefs.ActionBoosters[3]);
-            Assert.Equal(3, Game.User().Boosters[3]);
+                GamePrefs.Coins = new IntСhameleon(price - 1);
+                game.Do("click Shop Item Bomb", "click Buy Item", "wait 1");
+                Assert.Equal(3, GamePrefs.ActionBoosters[3]);
+                Assert.Equal(3, Game.User().Boosters[3]);
+            }
+            finally
+            {
+                Engine.ResourcesPath = shipped;
+                Directory.Delete(resources, true);
+            }
         }
 
         [Fact]
@@ -277,7 +305,7 @@ namespace Tests
             LobbyAvatarManager.Instance.SetAvatarPurchase(1);
             Assert.Contains("Avatar Name: Кот", game.Look("Avatar Purchase"));
             game.Do("click Buy Avatar", "wait 1");
-            Assert.Equal(100, GamePrefs.Coins.Value);
+            Assert.Equal(600 - 500 / (TemporaryEventManager.Instance.GetCurrentEvent() != null ? 2 : 1), GamePrefs.Coins.Value);
             Assert.Contains(4, Game.User().Avatars);
             Assert.Equal(new[] { "Незнакомец,Кот", "Лиса", "Сова,Панда", "Тигр" },
                 avatars.GetAvatarLists().Select(l => string.Join(",", l.Select(a => a.Name))));
@@ -285,9 +313,9 @@ namespace Tests
             game.Do("click Equip Avatar", "wait 1");
             Assert.Equal((4, 4), (GamePrefs.CurrentAvatar, Game.User().Profile.AvatarId));
 
+            GamePrefs.Coins = new IntСhameleon(10);
             LobbyAvatarManager.Instance.SetAvatarPurchase(2);
-            Assert.Contains("[button] Buy Avatar \"", game.Look("Avatar Purchase").Replace("\"\"", "\""));
-            Assert.Contains("(disabled)", game.Look("Avatar Purchase"));
+            Assert.Matches(@"\[button\] Buy Avatar[^\n]*\(disabled\)", game.Look("Avatar Purchase"));
         }
 
         [Fact]
