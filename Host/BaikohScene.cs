@@ -39,7 +39,7 @@ namespace Host
                 p.BackgroundButton = Button("Round Result Tap", result.transform);
             });
 
-            var moreCharactersHint = Add<UI.Text>("More Characters Hint", canvas, null, false);
+            var moreCharactersHint = Add<UI.Text>("More Characters Hint", canvas, h => h.text = "Больше букв!", false);
             var tutorialObject = Obj("Tutorial", canvas);
             var tutorial = Add<TutorialController>(tutorialObject);
             var t = tutorialObject.transform;

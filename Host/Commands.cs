@@ -77,7 +77,7 @@ namespace Host
         {
             // In the order the objects were made, which is the scenes' hierarchy order.
             var order = UnityEngine.Object.FindObjectsOfType<Transform>().Select((t, i) => (t, i)).ToDictionary(e => e.t, e => e.i);
-            var entries = Named(FindShown<Text>().Where(t => !Inside<Button>(t.transform) && !Inside<InputField>(t.transform))).Select(e => (e.Key, (Component)e.Value))
+            var entries = Named(FindShown<Text>().Where(t => !IsLabel(t) && !Inside<InputField>(t.transform))).Select(e => (e.Key, (Component)e.Value))
                 .Concat(Named(FindShown<Button>()).Select(e => (e.Key, (Component)e.Value)))
                 .Concat(Named(FindShown<InputField>()).Select(e => (e.Key, (Component)e.Value)))
                 .Concat(Named(FindShown<UnityEngine.UI.Toggle>()).Select(e => (e.Key, (Component)e.Value)))
@@ -184,6 +184,13 @@ namespace Host
         private static Text Label(Button button)
         {
             return FindShown<Text>().FirstOrDefault(t => t.transform.parent == button.transform);
+        }
+
+        // A button's label is shown on the button's own line; its other texts (counters, prices) on their own.
+        private static bool IsLabel(Text text)
+        {
+            var button = text.transform.parent != null ? text.transform.parent.GetComponent<Button>() : null;
+            return button != null && Label(button) == text;
         }
 
         private static bool Inside<T>(Transform t) where T : Component

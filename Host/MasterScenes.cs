@@ -31,7 +31,7 @@ namespace Host
             });
             Add<FakeGuestLoginScript>(Obj("Guest Login", null, false));
 
-            // The admin panel asks for the counts once it starts, so the connect button shows it.
+            // The admin panel asks for the counts once it starts (and gives up on a failed answer), so it shows once connected.
             var panel = Obj("Remote Control Panel", canvas, true, false);
             Add<RemoteControlPanel>(panel, p =>
             {
@@ -42,7 +42,7 @@ namespace Host
                 Set(p, "getGamesButton", Button("Get Games", panel.transform, null, "Games"));
                 Set(p, "key", "quiz-admin");
             });
-            connector.GetComponent<BasicsClientConnector>().ConnectBtn.onClick.AddListener(() => panel.SetActive(true));
+            Msf.Connection.Connected += () => { if (panel) panel.SetActive(true); };
         }
     }
 }

@@ -67,7 +67,7 @@ public class LobbySceneManager : MonoBehaviour
         {
             if (!CheckTutorial())
             {
-                if (GamePrefs.DailyBonusTimer == null || GamePrefs.DailyBonusTimer + 24*3600L > Utils.GetCurrentTimestamp())
+                if (GamePrefs.DailyBonusTimer == null || GamePrefs.DailyBonusTimer + 24*3600L < Utils.GetCurrentTimestamp())
                     Client.UserModule.GetDailyReward(GamePrefs.UserId, OnDailyGiftReceived);
             }
         }
@@ -90,7 +90,7 @@ public class LobbySceneManager : MonoBehaviour
             if (!CheckTutorial())
             {
                 if (GamePrefs.DailyBonusTimer == null ||
-                    GamePrefs.DailyBonusTimer + 24*3600L > Utils.GetCurrentTimestamp())
+                    GamePrefs.DailyBonusTimer + 24*3600L < Utils.GetCurrentTimestamp())
                     Client.UserModule.GetDailyReward(GamePrefs.UserId, OnDailyGiftReceived);
             }
         }

@@ -87,12 +87,18 @@ namespace Tests
             var user = Game.User();
             Assert.NotEqual("", user.Profile.DailyBonusTimer);
             Assert.Equal(user.Boosters.Take(9), GamePrefs.ActionBoosters);
-            Assert.InRange(GamePrefs.ActionBoosters.Sum(), 5, 6);
+            Assert.Equal(4 + 2, GamePrefs.ActionBoosters.Sum());
             game.Do("click Daily Gift OK");
 
             game.ReloadLobby();
             Assert.DoesNotContain("Daily Gift OK", game.Look("Daily Gift"));
+            Assert.Equal(6, GamePrefs.ActionBoosters.Sum());
+
+            user.Profile.DailyBonusTimer = (Utils.GetCurrentTimestamp() - 2 * 24 * 3600).ToString();
+            game.ReloadLobby();
+            Assert.Contains("Daily Gift OK", game.Look("Daily Gift"));
             Assert.Equal(user.Boosters.Take(9), GamePrefs.ActionBoosters);
+            Assert.Equal(8, GamePrefs.ActionBoosters.Sum());
         }
 
         [Fact]
@@ -193,6 +199,7 @@ namespace Tests
             {
                 var game = Game.Veteran();
                 int price = GamePrefs.BoostersPrices[3] / 2;
+                Assert.Contains("Price: " + price, game.Look("Shop Item Bomb"));
                 game.Do("click Shop Item Bomb");
                 Assert.Contains("[text] Item Price: " + price, game.Look("Item Purchase"));
                 game.Do("click Buy Item", "wait 1");

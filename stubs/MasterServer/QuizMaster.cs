@@ -311,9 +311,9 @@ namespace Barebones.MasterServer
                     var booster = Boosters.FirstOrDefault(b => b.Id == purchase.BoosterId);
                     if (booster == null)
                         return Fail(out answer, "Booster not found");
-                    if (user.Profile.Raccoons < booster.Price)
+                    if (user.Profile.Raccoons < EventPrice(booster.Price))
                         return Fail(out answer, "Not enough raccoons");
-                    user.Profile.Raccoons -= booster.Price;
+                    user.Profile.Raccoons -= EventPrice(booster.Price);
                     user.Boosters[booster.Id - 1]++;
                     return Ok(out answer);
                 }
@@ -326,9 +326,9 @@ namespace Barebones.MasterServer
                         return Fail(out answer, "Avatar not found");
                     if (user.Avatars.Contains(purchase.AvatarId))
                         return Fail(out answer, "Avatar already purchased");
-                    if (user.Profile.Raccoons < price)
+                    if (user.Profile.Raccoons < EventPrice(price))
                         return Fail(out answer, "Not enough raccoons");
-                    user.Profile.Raccoons -= price;
+                    user.Profile.Raccoons -= EventPrice(price);
                     user.Avatars.Add(purchase.AvatarId);
                     return Ok(out answer);
                 }
@@ -366,11 +366,16 @@ namespace Barebones.MasterServer
                     if (Now - Timer(user.Profile.DailyBonusTimer) < Setup.DailyRewardPeriod)
                         return Fail(out answer, "The daily reward was already given");
                     var reward = new UserDailyRewardPacket { Timer = Now };
-                    for (int count = Random.Range(1, 3); count > 0; count--)
+                    // Two gifts; the same booster twice goes as one entry of 2 (the client credits a lone entry twice)
+                    for (int count = 2; count > 0; count--)
                     {
                         var boosterId = Random.Range(1, 10);
                         user.Boosters[boosterId - 1]++;
-                        reward.Boosters.Add(new UserDailyRewardPacket.Booster { BoosterId = boosterId, Count = 1 });
+                        var same = reward.Boosters.Find(b => b.BoosterId == boosterId);
+                        if (same != null)
+                            same.Count++;
+                        else
+                            reward.Boosters.Add(new UserDailyRewardPacket.Booster { BoosterId = boosterId, Count = 1 });
                     }
                     user.Profile.DailyBonusTimer = reward.Timer.ToString();
                     return Ok(out answer, reward.ToBytes());
@@ -503,6 +508,12 @@ namespace Barebones.MasterServer
         }
 
         private static long Now { get { return Utils.GetCurrentTimestamp(); } }
+
+        // While a timed event runs (the client's TemporaryEventManager) the shop sells at half price; so does the master.
+        private static int EventPrice(int price)
+        {
+            return TemporaryEventManager.Instance.GetCurrentEvent() != null ? price / 2 : price;
+        }
 
         /// <summary>
         /// A timer kept as a timestamp string; empty is long past.

@@ -1,5 +1,5 @@
 // Stand-in for Unity Analytics (UnityEngine.Analytics): no service here; every custom event is kept, in order,
-// in Analytics.SentEvents (name and parameters) where the start and tests read it.
+// in Analytics.SentEvents (name and parameters) for tests, and printed to the log for the start.
 using System.Collections.Generic;
 
 namespace UnityEngine.Analytics
@@ -19,6 +19,7 @@ namespace UnityEngine.Analytics
         public static AnalyticsResult CustomEvent(string customEventName, IDictionary<string, object> eventData)
         {
             SentEvents.Add(new KeyValuePair<string, IDictionary<string, object>>(customEventName, eventData));
+            Engine.Log.WriteLine("[analytics] " + customEventName);
             return AnalyticsResult.Ok;
         }
     }
