@@ -43,26 +43,26 @@ namespace Host
             var tutorialObject = Obj("Tutorial", canvas);
             var tutorial = Add<TutorialController>(tutorialObject);
             var t = tutorialObject.transform;
-            var mask = LobbyScene.Mask(t);
+            var mask = Mask(t);
             Set(tutorial, "_parts", new AbstractTutorialPart[]
             {
-                LobbyScene.Part<BaikohPart1>("Baikoh Part 1", t, tutorial.NextPart, (p, k) =>
+                Part<BaikohPart1>("Baikoh Part 1", t, tutorial.NextPart, (p, k) =>
                 {
                     p.Cat = k.Cat; p.CatEndPoint = k.CatEndPoint; p.Cloud = k.Cloud; p.ContinueButton = k.Continue; p.BackgroundButton = k.Tap;
                 }),
                 // Nothing in the scripts ends this part (no word game here): its hint takes a tap to go on.
-                LobbyScene.Part<BaikohPart2>("Baikoh Part 2", t, tutorial.NextPart, (p, k) =>
+                Part<BaikohPart2>("Baikoh Part 2", t, tutorial.NextPart, (p, k) =>
                 {
                     p.ControlsHint = Add<UI.Text>("Controls Hint", k.Part, null, false);
                     Button("Baikoh Part 2 Continue", p.ControlsHint.transform, tutorial.NextPart, "Далее");
                 }),
-                LobbyScene.Part<BaikohPart3>("Baikoh Part 3", t, tutorial.NextPart, (p, k) =>
+                Part<BaikohPart3>("Baikoh Part 3", t, tutorial.NextPart, (p, k) =>
                 {
                     p.Cat = k.Cat; p.CatEndPoint = k.CatEndPoint; p.Cloud = k.Cloud; p.ContinueButton = k.Continue; p.BackgroundButton = k.Tap;
                 }),
-                LobbyScene.Part<BaikohPart4>("Baikoh Part 4", t, tutorial.NextPart, (p, k) =>
+                Part<BaikohPart4>("Baikoh Part 4", t, tutorial.NextPart, (p, k) =>
                 {
-                    p.Manager = mask; p.Timer = LobbyScene.Rect(timer); p.Cat = k.Cat; p.CatEndPoint = k.CatEndPoint; p.Cloud = k.Cloud;
+                    p.Manager = mask; p.Timer = Rect(timer); p.Cat = k.Cat; p.CatEndPoint = k.CatEndPoint; p.Cloud = k.Cloud;
                     p.ContinueButton = k.Continue; p.BackgroundButton = k.Tap; p.MoreCharactersHint = moreCharactersHint;
                 })
             });

@@ -25,12 +25,12 @@ namespace Host
 
         public bool Finished { get; private set; }
 
-        // Runs one typed line and a few frames after it; false once the start should end.
-        public bool Execute(string line)
+        // Runs one typed line and a few frames after it.
+        public void Execute(string line)
         {
             line = line.Trim();
             if (line.Length == 0 || line.StartsWith("#"))
-                return !Finished;
+                return;
 
             int space = line.IndexOf(' ');
             string verb = space < 0 ? line : line.Substring(0, space);
@@ -46,7 +46,7 @@ namespace Host
                     case "scroll": Scroll(rest); break;
                     case "key": Engine.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), rest, true)); break;
                     case "wait": Wait(float.Parse(rest, CultureInfo.InvariantCulture)); break;
-                    case "quit": Finished = true; return false;
+                    case "quit": Finished = true; return;
                     default: output.WriteLine("? unknown command: " + verb + " (look, click, type, toggle, scroll, key, wait, quit)"); break;
                 }
             }
@@ -57,7 +57,6 @@ namespace Host
             if (verb != "wait")
                 Frames(FramesBetweenCommands);
             Finished = Engine.QuitRequested;
-            return !Finished;
         }
 
         public void Frames(int count)

@@ -15,7 +15,7 @@ namespace Host
         {
             MainCamera();
             var canvas = Add<Canvas>("Canvas", null).transform;
-            Add<AvatarManager>(Obj("Avatar Manager", null, false), m => m.AvatarsStore = Load<AvatarsStore>("AvatarsStore"));
+            Add<AvatarManager>(Obj("Avatar Manager", null, false), m => m.AvatarsStore = Resources.Load<AvatarsStore>("AvatarsStore"));
 
             Add<GameManager>(Obj("Game Manager", null, false), g => g.GameSceneFinishUI = FinishPrefab().transform);
 
@@ -36,7 +36,7 @@ namespace Host
 
             var players = Add<PlayersManager>(Obj("Players", canvas), m =>
             {
-                m.NamesStore = Load<AINamesStore>("AINamesStore");
+                m.NamesStore = Resources.Load<AINamesStore>("AINamesStore");
                 m.Player1 = Player("Player 1", canvas, 1);
                 m.Player2 = Player("Player 2", canvas, 2);
                 m.Player1.OtherPlayer = m.Player2;
@@ -107,11 +107,7 @@ namespace Host
                 CatPart<GamePart5>("Game Part 5", tutorial.transform),
                 Add<GamePart6>("Game Part 6", tutorial.transform, p =>
                 {
-                    p.Manager = Add<InvertedMaskManager>("Inverted Mask", p.transform, m =>
-                    {
-                        m.gameObject.AddComponent<CanvasGroup>();
-                        m.PuzzleRects = Enumerable.Range(0, 5).Select(i => Obj("Puzzle " + i, m.transform).GetComponent<RectTransform>()).ToArray();
-                    }, false);
+                    p.Manager = Mask(p.transform);
                     p.Arrow1 = Obj("Arrow 1", p.transform, true, false);
                     p.Arrow2 = Obj("Arrow 2", p.transform, true, false);
                 }, false),
@@ -191,11 +187,11 @@ namespace Host
             {
                 Set(p, "BackgroundButton", Button(name + " Background", p.transform));
                 Set(p, "ContinueButton", Button(name + " Continue", p.transform, () => MonoSingleton<TutorialController>.Instance.NextPart(), "Продолжить", false).gameObject);
-                Set(p, "Cat", Image(name + " Cat", p.transform, "Cat").GetComponent<RectTransform>());
-                Set(p, "CatEndPoint", Obj(name + " Cat End", p.transform).GetComponent<RectTransform>());
+                Set(p, "Cat", Rect(Image(name + " Cat", p.transform, "Cat")));
+                Set(p, "CatEndPoint", Rect(Obj(name + " Cat End", p.transform)));
                 var cloud = Image(name + " Cloud", p.transform, "Cloud").gameObject;
                 cloud.SetActive(false);
-                Set(p, "Cloud", cloud.GetComponent<RectTransform>());
+                Set(p, "Cloud", Rect(cloud));
             }, false);
         }
 

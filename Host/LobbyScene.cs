@@ -34,7 +34,7 @@ namespace Host
             });
             Add<QuizRoomConnector>(Obj("Room Connector", null, false));
             Add<QuizCreateGame>(Obj("Create Game", null, false));
-            Add<AvatarManager>(Obj("Avatar Manager", null, false), m => m.AvatarsStore = Load<AvatarsStore>("AvatarsStore"));
+            Add<AvatarManager>(Obj("Avatar Manager", null, false), m => m.AvatarsStore = Resources.Load<AvatarsStore>("AvatarsStore"));
             // The buttons call the scene manager, made last so that its Awake finds the other managers awake.
             LobbySceneManager lobby = null;
             var canvas = Add<Canvas>("Canvas", null).transform;
@@ -444,59 +444,6 @@ namespace Host
             });
         }
 
-        // The inverted mask: a CanvasGroup and the five pieces that frame the pointed-at rect.
-        internal static InvertedMaskManager Mask(Transform parent)
-        {
-            var maskObject = Obj("Tutorial Mask", parent, true, false);
-            Add<CanvasGroup>(maskObject);
-            return Add<InvertedMaskManager>(maskObject, m =>
-                m.PuzzleRects = Enumerable.Range(0, 5).Select(i => Rect(Obj("Mask Piece " + i, maskObject.transform))).ToArray());
-        }
-
-        internal static T Part<T>(string name, Transform tutorial, UnityAction onContinue, Action<T, PartKit> set) where T : AbstractTutorialPart
-        {
-            var part = Obj(name, tutorial, true, false);
-            var kit = new PartKit(part.transform, onContinue);
-            return Add<T>(part, p => set(p, kit));
-        }
-
-        // The objects a tutorial part binds, made when the part asks for them: the cat sliding to its end point,
-        // the cloud, the continue button that appears later, the tap on the background, a backdrop and arrows.
-        internal sealed class PartKit
-        {
-            public readonly Transform Part;
-            private readonly UnityAction onContinue;
-            private RectTransform cat, catEndPoint, cloud;
-            private GameObject next, background, arrow, arrow2;
-            private UI.Button tap;
-
-            public PartKit(Transform part, UnityAction onContinue)
-            {
-                Part = part;
-                this.onContinue = onContinue;
-            }
-
-            public RectTransform Cat { get { return cat ?? (cat = Hidden("Cat", new Vector3(-600, -300, 0))); } }
-            public RectTransform CatEndPoint { get { return catEndPoint ?? (catEndPoint = Rect(Obj("Cat End Point", Part))); } }
-            public RectTransform Cloud { get { return cloud ?? (cloud = Hidden("Cloud", Vector3.zero)); } }
-            public GameObject Background { get { return background ?? (background = Hidden("Background", Vector3.zero).gameObject); } }
-            public GameObject Arrow { get { return arrow ?? (arrow = Hidden("Arrow", Vector3.zero).gameObject); } }
-            public GameObject Arrow2 { get { return arrow2 ?? (arrow2 = Hidden("Arrow 2", Vector3.zero).gameObject); } }
-            public UI.Button Tap { get { return tap ?? (tap = Button(Part.name + " Tap", Part)); } }
-
-            public GameObject Continue
-            {
-                get { return next ?? (next = Button(Part.name + " Continue", Part, onContinue, "Далее", false).gameObject); }
-            }
-
-            private RectTransform Hidden(string name, Vector3 position)
-            {
-                var image = Add<UI.Image>(name, Part, i => i.sprite = Sprite("Tutorial " + name), false);
-                image.transform.localPosition = position;
-                return Rect(image);
-            }
-        }
-
         // A booster list (9 action, 12 category) and six equipment slots, each button calling the inventory.
         private static InventoryManager Inventory(string name, Transform parent, Transform actions, Transform categories, Transform slots)
         {
@@ -613,16 +560,6 @@ namespace Host
         private static List<Sprite> Sprites(string name, int count)
         {
             return Enumerable.Range(1, count).Select(i => Sprite(name + " " + i)).ToList();
-        }
-
-        internal static RectTransform Rect(Component c)
-        {
-            return c.GetComponent<RectTransform>();
-        }
-
-        internal static RectTransform Rect(GameObject go)
-        {
-            return go.GetComponent<RectTransform>();
         }
     }
 }

@@ -33,11 +33,5 @@ namespace Host
             Add<QuizGameServerController>(server);
             Add<QuizRoomTerminator>(server, t => t.enabled = false);
         }
-
-        // What a spawner's start of the room scene does: the room's server starts and the room registers.
-        public static void StartServer()
-        {
-            QuizNetworkManager.Instance.StartServer();
-        }
     }
 }

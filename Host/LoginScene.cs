@@ -24,7 +24,7 @@ namespace Host
             var logo = Obj("Logo", canvas);
             Add<LogoSceneController>(logo, c =>
             {
-                c.ProgressLine = Image("Progress Line", logo.transform).GetComponent<RectTransform>();
+                c.ProgressLine = Rect(Image("Progress Line", logo.transform));
                 c.StatusText = Text("Logo Status", logo.transform);
             });
 

@@ -71,7 +71,7 @@ namespace Host
             UnityEngine.SceneManagement.SceneManager.LoadScene(scene);
             Engine.Frame(Commands.FrameStep);
             if (server)
-                LobbySubscene.StartServer();
+                QuizNetworkManager.Instance.StartServer();
         }
 
         public static void StartMaster()

@@ -1,6 +1,8 @@
 // Part of the start (Host/): what the scene builders share to make the objects that the scripts bind,
 // in place of the scene files that Unity would load. Art is a blank placeholder sprite of the asked name.
 using System;
+using System.Linq;
+using IxnoTec.Tutorial;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;
@@ -117,7 +119,7 @@ namespace Host
         {
             var go = Obj(name, parent);
             var scroll = Add<ScrollRect>(go, s => { s.horizontal = horizontal; s.vertical = vertical; });
-            scroll.content = Obj("Content", go.transform).GetComponent<RectTransform>();
+            scroll.content = Rect(Obj("Content", go.transform));
             return scroll;
         }
 
@@ -130,10 +132,67 @@ namespace Host
             return go;
         }
 
-        // A ScriptableObject as Unity would load it from Resources.
-        public static T Load<T>(string path) where T : ScriptableObject
+        // The inverted mask: a CanvasGroup and the five pieces that frame the pointed-at rect.
+        public static InvertedMaskManager Mask(Transform parent)
         {
-            return Resources.Load<T>(path);
+            var maskObject = Obj("Tutorial Mask", parent, true, false);
+            Add<CanvasGroup>(maskObject);
+            return Add<InvertedMaskManager>(maskObject, m =>
+                m.PuzzleRects = Enumerable.Range(0, 5).Select(i => Rect(Obj("Mask Piece " + i, maskObject.transform))).ToArray());
+        }
+
+        public static T Part<T>(string name, Transform tutorial, UnityAction onContinue, Action<T, PartKit> set) where T : AbstractTutorialPart
+        {
+            var part = Obj(name, tutorial, true, false);
+            var kit = new PartKit(part.transform, onContinue);
+            return Add<T>(part, p => set(p, kit));
+        }
+
+        // The objects a tutorial part binds, made when the part asks for them: the cat sliding to its end point,
+        // the cloud, the continue button that appears later, the tap on the background, a backdrop and arrows.
+        public sealed class PartKit
+        {
+            public readonly Transform Part;
+            private readonly UnityAction onContinue;
+            private RectTransform cat, catEndPoint, cloud;
+            private GameObject next, background, arrow, arrow2;
+            private Button tap;
+
+            public PartKit(Transform part, UnityAction onContinue)
+            {
+                Part = part;
+                this.onContinue = onContinue;
+            }
+
+            public RectTransform Cat { get { return cat ?? (cat = Hidden("Cat", new Vector3(-600, -300, 0))); } }
+            public RectTransform CatEndPoint { get { return catEndPoint ?? (catEndPoint = Rect(Obj("Cat End Point", Part))); } }
+            public RectTransform Cloud { get { return cloud ?? (cloud = Hidden("Cloud", Vector3.zero)); } }
+            public GameObject Background { get { return background ?? (background = Hidden("Background", Vector3.zero).gameObject); } }
+            public GameObject Arrow { get { return arrow ?? (arrow = Hidden("Arrow", Vector3.zero).gameObject); } }
+            public GameObject Arrow2 { get { return arrow2 ?? (arrow2 = Hidden("Arrow 2", Vector3.zero).gameObject); } }
+            public Button Tap { get { return tap ?? (tap = Button(Part.name + " Tap", Part)); } }
+
+            public GameObject Continue
+            {
+                get { return next ?? (next = Button(Part.name + " Continue", Part, onContinue, "Далее", false).gameObject); }
+            }
+
+            private RectTransform Hidden(string name, Vector3 position)
+            {
+                var image = Add<Image>(name, Part, i => i.sprite = Sprite("Tutorial " + name), false);
+                image.transform.localPosition = position;
+                return Rect(image);
+            }
+        }
+
+        public static RectTransform Rect(Component c)
+        {
+            return c.GetComponent<RectTransform>();
+        }
+
+        public static RectTransform Rect(GameObject go)
+        {
+            return go.GetComponent<RectTransform>();
         }
     }
 }

@@ -14,7 +14,7 @@ public static class CategoriesStore
 
     public static void Init(List<Category> categories)
     {
-        _categories = new List<Category>(categories);
+        _categories = categories;
         if (OnCategoriesInitialized != null)
         {
             OnCategoriesInitialized();

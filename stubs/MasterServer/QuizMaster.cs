@@ -83,7 +83,6 @@ namespace Barebones.MasterServer
 
         public class Game
         {
-            public int[] PlayerIds;
             public GameResultPacket Result;
         }
 
@@ -91,7 +90,6 @@ namespace Barebones.MasterServer
         {
             public int PeerId;
             public bool IsLoggedIn;
-            public int UserId;
         }
 
         public readonly int Port;
@@ -121,12 +119,11 @@ namespace Barebones.MasterServer
             Questions = JsonConvert.DeserializeObject<List<Question>>(File.ReadAllText(Path.Combine(folder, "Questions.json")));
             News = File.ReadAllText(Path.Combine(folder, "News.txt")).Trim();
 
-            var avatars = JObject.Parse(File.ReadAllText(Path.Combine(Engine.ResourcesPath, "AvatarsStore.json")));
-            AvatarPrices[1] = (int)avatars["LevRomanovAvatar"]["Price"];
-            AvatarPrices[2] = (int)avatars["DefaultAvatar"]["Price"];
-            var purchasable = (JArray)avatars["PurchasableAvatars"];
-            for (int i = 0; i < purchasable.Count; i++)
-                AvatarPrices[i + 3] = (int)purchasable[i]["Price"];
+            var avatars = Resources.Load<AvatarsStore>("AvatarsStore");
+            AvatarPrices[1] = avatars.LevRomanovAvatar.Price;
+            AvatarPrices[2] = avatars.DefaultAvatar.Price;
+            for (int i = 0; i < avatars.PurchasableAvatars.Count; i++)
+                AvatarPrices[i + 3] = avatars.PurchasableAvatars[i].Price;
         }
 
         public int OnlineCount { get { return peers.Values.Count(peer => peer.IsLoggedIn); } }
@@ -156,14 +153,12 @@ namespace Barebones.MasterServer
             {
                 case (short)MsfOpCodes.LogInAsGuest:
                     peer.IsLoggedIn = true;
-                    peer.UserId = 0;
                     return Ok(out answer, new AccountInfoPacket { PeerId = peer.PeerId }.ToBytes());
                 case (short)MsfOpCodes.LogInWithPlatform:
                     return LogIn(peer, Text(data).Split(' '), out answer);
                 case (short)MsfOpCodes.LogOut:
                 case (short)QuizMasterMessageCodes.UserLogOut:
                     peer.IsLoggedIn = false;
-                    peer.UserId = 0;
                     return Ok(out answer);
                 case (short)MsfOpCodes.FindGames:
                     return FindGames(out answer);
@@ -216,11 +211,8 @@ namespace Barebones.MasterServer
                         AIBoosters = RandomCategoryIndexes(3)
                     }.ToBytes());
                 case (short)QuizMasterMessageCodes.UserGetGame:
-                {
-                    var game = new Game { PlayerIds = Text(data).Split(' ').Select(int.Parse).ToArray() };
-                    Games[Games.Count + 1] = game;
+                    Games[Games.Count + 1] = new Game();
                     return Ok(out answer, IncomingMessage.IntBytes(Games.Count));
-                }
                 case (short)QuizMasterMessageCodes.UserSendGame:
                 {
                     var result = Read(data, new GameResultPacket(0));
@@ -412,7 +404,6 @@ namespace Barebones.MasterServer
                 Users[id] = user;
             }
             peer.IsLoggedIn = true;
-            peer.UserId = user.Profile.UserId;
             return Ok(out answer, user.Profile.ToBytes());
         }
 

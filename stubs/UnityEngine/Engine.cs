@@ -8,7 +8,7 @@ using UnityEngine.SceneManagement;
 
 namespace UnityEngine
 {
-    /// <summary>A loaded scene and the objects that belong to it.</summary>
+    /// <summary>A loaded scene; each GameObject points to the one it belongs to.</summary>
     internal sealed class SceneData
     {
         public string name;
@@ -45,8 +45,6 @@ namespace UnityEngine
         internal static int deferAwake, frameCount;
         private static bool creatingPrefab;
         internal static HashSet<KeyCode> keysDown = new HashSet<KeyCode>(), keysNext = new HashSet<KeyCode>();
-        internal static HashSet<string> buttons = new HashSet<string>();
-        internal static int touchCount;
 
         /// <summary>True once Application.Quit was called.</summary>
         public static bool QuitRequested;
@@ -72,7 +70,7 @@ namespace UnityEngine
         public static void RegisterScene(string name, Action build) { builders[name] = build; }
 
         /// <summary>Runs an action on the main loop at the start of the next frame.</summary>
-        public static void Post(Action action) { lock (posted) posted.Add(action); }
+        public static void Post(Action action) { posted.Add(action); }
 
         /// <summary>A GameObject outside every scene: no lifecycle, not found by Find*; Instantiate clones it into the active scene.</summary>
         public static GameObject CreatePrefab(string name)
@@ -83,13 +81,6 @@ namespace UnityEngine
         }
 
         public static void PressKey(KeyCode key) { keysNext.Add(key); }
-
-        public static void SetButton(string name, bool down)
-        {
-            if (down) buttons.Add(name); else buttons.Remove(name);
-        }
-
-        public static void SetTouches(int count) { touchCount = count; }
 
         /// <summary>Runs frames until that much unscaled time has passed.</summary>
         public static void Run(float seconds, float step = 0.1f)
@@ -105,8 +96,8 @@ namespace UnityEngine
             keysDown = keysNext;
             keysNext = new HashSet<KeyCode>();
 
-            List<Action> actions;
-            lock (posted) { actions = posted.ToList(); posted.Clear(); }
+            List<Action> actions = posted.ToList();
+            posted.Clear();
             foreach (Action a in actions) Guard(a);
 
             foreach (PendingScene p in pendingScenes.ToList())
@@ -150,15 +141,14 @@ namespace UnityEngine
         public static void Reset()
         {
             foreach (GameObject go in objects.ToList()) if (go.transform.parent == null) DestroyNow(go);
-            objects.Clear(); coroutines.Clear(); invokes.Clear(); destroyQueue.Clear(); pendingScenes.Clear();
-            lock (posted) posted.Clear();
+            objects.Clear(); coroutines.Clear(); invokes.Clear(); destroyQueue.Clear(); pendingScenes.Clear(); posted.Clear();
             scenes.Clear();
             activeScene = new SceneData { name = "" };
             scenes.Add(activeScene);
             buildingScene = null; deferAwake = 0; frameCount = 0;
             Time.Reset();
             PlayerPrefs.Open(null);
-            keysDown.Clear(); keysNext.Clear(); buttons.Clear(); touchCount = 0;
+            keysDown.Clear(); keysNext.Clear();
             QuitRequested = false;
             SceneManager.ClearListeners();
         }
@@ -176,13 +166,10 @@ namespace UnityEngine
 
         internal static MethodInfo FindMethod(Type type, string name)
         {
-            lock (methods)
-            {
-                if (methods.TryGetValue((type, name), out MethodInfo m)) return m;
-                for (Type t = type; m == null && t != null && t != typeof(MonoBehaviour); t = t.BaseType)
-                    m = t.GetMethod(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly, null, Type.EmptyTypes, null);
-                return methods[(type, name)] = m;
-            }
+            if (methods.TryGetValue((type, name), out MethodInfo m)) return m;
+            for (Type t = type; m == null && t != null && t != typeof(MonoBehaviour); t = t.BaseType)
+                m = t.GetMethod(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly, null, Type.EmptyTypes, null);
+            return methods[(type, name)] = m;
         }
 
         internal static void Guard(Action a)
@@ -225,9 +212,8 @@ namespace UnityEngine
                 return;
             }
             if (o is MonoBehaviour mb && mb.awoken) Guard(() => mb.Call("OnDestroy"));
-            if (o is Component comp && !(o is Transform)) comp.gameObject.components.Remove(comp);
+            if (o is Component comp) comp.gameObject.components.Remove(comp);
             o.destroyed = true;
-            if (o is Transform tr) tr.gameObject.components.Remove(tr);
         }
 
         internal static AsyncOperation QueueScene(string name, LoadSceneMode mode, bool unload, bool async)

@@ -151,11 +151,14 @@ namespace UnityEngine
 
         private static readonly Type[] engineOwned = { typeof(Object), typeof(Component), typeof(Behaviour), typeof(MonoBehaviour) };
 
+        /// <summary>Unity's rule for a serialized field, which JsonUtility follows too.</summary>
+        internal static bool Serialized(FieldInfo f) { return (f.IsPublic || f.IsDefined(typeof(SerializeField))) && !f.IsDefined(typeof(NonSerializedAttribute)); }
+
         private static void CopyFields(object from, object to, Dictionary<Object, Object> map)
         {
             for (Type t = from.GetType(); t != null && !engineOwned.Contains(t); t = t.BaseType)
                 foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-                    if ((f.IsPublic || f.IsDefined(typeof(SerializeField))) && !f.IsDefined(typeof(NonSerializedAttribute)) && !f.IsInitOnly)
+                    if (Serialized(f) && !f.IsInitOnly)
                         f.SetValue(to, Remap(f.GetValue(from), map));
         }
 

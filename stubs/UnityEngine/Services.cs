@@ -74,8 +74,7 @@ namespace UnityEngine
             {
                 var fields = new List<MemberInfo>();
                 for (Type t = objectType; t != null && t != typeof(object) && t != typeof(Object); t = t.BaseType)
-                    fields.InsertRange(0, t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)
-                        .Where(f => (f.IsPublic || f.IsDefined(typeof(SerializeField))) && !f.IsDefined(typeof(NonSerializedAttribute))));
+                    fields.InsertRange(0, t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly).Where(Cloner.Serialized));
                 return fields;
             }
 
@@ -156,13 +155,13 @@ namespace UnityEngine
 
     public struct Touch { }
 
-    /// <summary>Fed by the start through Engine.PressKey, Engine.SetButton and Engine.SetTouches.</summary>
+    /// <summary>Keys are fed by the start through Engine.PressKey; there is no pointer or touch here.</summary>
     public static class Input
     {
         public static bool GetKeyDown(KeyCode key) { return Engine.keysDown.Contains(key); }
 
-        public static bool GetButton(string buttonName) { return Engine.buttons.Contains(buttonName); }
+        public static bool GetButton(string buttonName) { return false; }
 
-        public static Touch[] touches { get { return Enumerable.Range(0, Engine.touchCount).Select(i => new Touch()).ToArray(); } }
+        public static Touch[] touches { get { return new Touch[0]; } }
     }
 }

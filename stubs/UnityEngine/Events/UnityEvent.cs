@@ -17,8 +17,6 @@ namespace UnityEngine.Events
 
         public void RemoveListener(UnityAction call) { _calls.Remove(call); }
 
-        public void RemoveAllListeners() { _calls.Clear(); }
-
         public void Invoke()
         {
             foreach (UnityAction call in _calls.ToArray()) call();
@@ -33,8 +31,6 @@ namespace UnityEngine.Events
         public void AddListener(UnityAction<T0> call) { _calls.Add(call); }
 
         public void RemoveListener(UnityAction<T0> call) { _calls.Remove(call); }
-
-        public void RemoveAllListeners() { _calls.Clear(); }
 
         public void Invoke(T0 arg0)
         {

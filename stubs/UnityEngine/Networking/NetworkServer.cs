@@ -13,7 +13,6 @@ namespace UnityEngine.Networking
 
     public class NetworkMessage
     {
-        public short msgType;
         public NetworkConnection conn;
         internal MessageBase message;
 
@@ -26,7 +25,6 @@ namespace UnityEngine.Networking
     public class NetworkConnection
     {
         public int connectionId;
-        public string address;
         internal NetworkConnection peer;
         internal bool onServer;
         internal bool dropped;
@@ -43,7 +41,7 @@ namespace UnityEngine.Networking
             {
                 NetworkMessageDelegate handler;
                 if (to.isConnected && to.onServer && NetworkServer.handlers.TryGetValue(msgType, out handler))
-                    handler(new NetworkMessage { msgType = msgType, conn = to, message = msg });
+                    handler(new NetworkMessage { conn = to, message = msg });
             });
             return true;
         }
@@ -68,7 +66,7 @@ namespace UnityEngine.Networking
         // Connected on a following frame when a server of this process listens on serverPort; else it stays unconnected.
         public void Connect(string serverIp, int serverPort)
         {
-            NetworkConnection conn = connection = new NetworkConnection { address = serverIp };
+            NetworkConnection conn = connection = new NetworkConnection();
             Engine.Post(() => NetworkServer.Accept(conn, serverPort));
         }
 
@@ -131,7 +129,7 @@ namespace UnityEngine.Networking
         internal static void Accept(NetworkConnection clientSide, int port)
         {
             if (!active || port != listenPort || clientSide.dropped) return;
-            var serverSide = new NetworkConnection { connectionId = ++lastConnectionId, address = clientSide.address, peer = clientSide, onServer = true, isConnected = true };
+            var serverSide = new NetworkConnection { connectionId = ++lastConnectionId, peer = clientSide, onServer = true, isConnected = true };
             clientSide.connectionId = serverSide.connectionId;
             clientSide.peer = serverSide;
             clientSide.isConnected = true;

@@ -9,13 +9,13 @@ using Newtonsoft.Json;
 
 namespace UnityEngine.Purchasing
 {
-    public enum ProductType { Consumable, NonConsumable, Subscription }
+    public enum ProductType { Consumable }
 
-    public enum PurchaseProcessingResult { Complete, Pending }
+    public enum PurchaseProcessingResult { Complete }
 
-    public enum PurchaseFailureReason { PurchasingUnavailable, ExistingPurchasePending, ProductUnavailable, SignatureInvalid, UserCancelled, PaymentDeclined, DuplicateTransaction, Unknown }
+    public enum PurchaseFailureReason { PaymentDeclined }
 
-    public enum InitializationFailureReason { PurchasingUnavailable, NoProductsAvailable, AppNotKnown }
+    public enum InitializationFailureReason { PurchasingUnavailable }
 
     public interface IStoreListener
     {
@@ -45,46 +45,37 @@ namespace UnityEngine.Purchasing
         T GetExtension<T>() where T : IStoreExtension;
     }
 
-    public interface IPurchasingModule
+    public class StandardPurchasingModule
     {
-    }
-
-    public class StandardPurchasingModule : IPurchasingModule
-    {
-        private static readonly StandardPurchasingModule instance = new StandardPurchasingModule();
-
-        public static StandardPurchasingModule Instance() { return instance; }
+        public static StandardPurchasingModule Instance() { return new StandardPurchasingModule(); }
     }
 
     public class ConfigurationBuilder
     {
         internal readonly List<ProductDefinition> products = new List<ProductDefinition>();
 
-        public static ConfigurationBuilder Instance(IPurchasingModule first, params IPurchasingModule[] rest)
+        public static ConfigurationBuilder Instance(StandardPurchasingModule module)
         {
             return new ConfigurationBuilder();
         }
 
         public ConfigurationBuilder AddProduct(string id, ProductType type)
         {
-            products.Add(new ProductDefinition(id, type));
+            products.Add(new ProductDefinition(id));
             return this;
         }
     }
 
     public class ProductDefinition
     {
-        public ProductDefinition(string id, ProductType type)
+        public ProductDefinition(string id)
         {
             this.id = id;
-            this.type = type;
         }
 
         public string id { get; private set; }
 
         public string storeSpecificId { get { return id; } }
-
-        public ProductType type { get; private set; }
     }
 
     public class ProductMetadata

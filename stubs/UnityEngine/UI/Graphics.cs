@@ -1,9 +1,7 @@
 // Stand-in for Unity's UI package (UnityEngine.UI): graphics draw nothing here; what is set is kept and read back.
-using UnityEngine.EventSystems;
-
 namespace UnityEngine.UI
 {
-    public abstract class Graphic : UIBehaviour
+    public abstract class Graphic : MonoBehaviour
     {
         [SerializeField] private Color _color = Color.white;
 

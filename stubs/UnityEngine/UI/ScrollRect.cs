@@ -2,11 +2,10 @@
 // kept as set and a change is reported to onValueChanged, as Unity does when the content moves.
 using System;
 using UnityEngine.Events;
-using UnityEngine.EventSystems;
 
 namespace UnityEngine.UI
 {
-    public class ScrollRect : UIBehaviour
+    public class ScrollRect : MonoBehaviour
     {
         [Serializable]
         public class ScrollRectEvent : UnityEvent<Vector2> { }

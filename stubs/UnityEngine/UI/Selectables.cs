@@ -2,18 +2,14 @@
 // there is no pointer input - the start clicks a button by invoking its onClick.
 using System;
 using UnityEngine.Events;
-using UnityEngine.EventSystems;
 
 namespace UnityEngine.UI
 {
-    public class Selectable : UIBehaviour
+    public class Selectable : MonoBehaviour
     {
         [SerializeField] private bool _interactable = true;
-        [SerializeField] private Graphic _targetGraphic;
 
         public bool interactable { get { return _interactable; } set { _interactable = value; } }
-
-        public Graphic targetGraphic { get { return _targetGraphic; } set { _targetGraphic = value; } }
     }
 
     public class Button : Selectable
@@ -31,7 +27,6 @@ namespace UnityEngine.UI
         [Serializable]
         public class ToggleEvent : UnityEvent<bool> { }
 
-        public Graphic graphic;
         public ToggleEvent onValueChanged = new ToggleEvent();
         [SerializeField] private bool _isOn;
 
