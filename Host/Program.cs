@@ -1,6 +1,6 @@
 // The start (Host/): does the engine's part for the game's scripts - registers the scene builders, runs the
 // master-server stand-in, loads the asked scene, runs frames and takes typed commands from standard input.
-//   dotnet run --project Host -- [SCENE] [--google ID] [--vk ID] [--prefs FILE] [--seed N] [--server]
+//   dotnet run --project Host -- [SCENE] [--google ID] [--vk ID] [--prefs FILE] [--users FILE] [--seed N] [--server]
 using System;
 using System.Globalization;
 using Barebones.MasterServer;
@@ -25,6 +25,7 @@ namespace Host
                     case "--google": GooglePlayGames.PlayGamesPlatform.AccountId = args[++i]; break;
                     case "--vk": com.playGenesis.VkUnityPlugin.VkApi.AccountId = args[++i]; break;
                     case "--prefs": Engine.PlayerPrefsPath = args[++i]; break;
+                    case "--users": QuizMaster.UsersFile = args[++i]; break;
                     case "--seed": UnityEngine.Random.InitState(int.Parse(args[++i], CultureInfo.InvariantCulture)); break;
                     case "--server": server = true; break;
                     default:

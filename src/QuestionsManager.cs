@@ -96,7 +96,7 @@ public class QuestionsManager : MonoBehaviour {
 
 		if (BothPlayersFinished()) { 
 			DisableButtons(true);
-			GameManager.StartFinishRound(answerIndex);
+			GameManager.StartFinishRound(playerAnswers[0]);
 		}
 	}
 

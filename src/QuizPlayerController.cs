@@ -110,6 +110,9 @@ public class QuizPlayerController : NetworkBehaviour {
             case "Abort Game":
                 GameManager.AbortGame(data[1]);
                 break;
+            case "Restart AI Countdown":
+                Invoke("SetAIOpponent", searchTime);
+                break;
         }
     }
 

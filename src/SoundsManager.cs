@@ -1,6 +1,6 @@
 /*
- * Plays the game's sounds by name while the sound option is on. There is no audio device here, so
- * a sound that plays is kept by name until it is stopped.
+ * Plays the game's sounds by name while the sound option is on, after an optional delay, and stops
+ * them, after an optional fade; the sounds playing are kept by name.
  */
 using System.Collections;
 using System.Collections.Generic;

@@ -281,10 +281,12 @@ public class SuggestQuestionManager : MonoBehaviour
 
         //erase all data
         _questionDesctiptionInputField.text = _questionDescription = string.Empty;
+        _rightIndex = -1;
         for(int i = 0; i < _answers.Length; i++)
         {
             _answersDescriptions[i] = string.Empty;
             _answers[i].Clear(_basicColor);
+            _answers[i].EnableSelection();
         }
     }
 

@@ -16,10 +16,11 @@ namespace Tests
         private readonly StringWriter output = new StringWriter();
         private readonly Host.Commands commands;
 
-        public Game(string scene = "Login Scene", string google = null, string vk = null, int seed = 1, string prefs = null, bool server = false)
+        public Game(string scene = "Login Scene", string google = null, string vk = null, int seed = 1, string prefs = null, bool server = false, string users = null)
         {
             Reset(seed);
             Engine.PlayerPrefsPath = prefs;
+            QuizMaster.UsersFile = users;
             Engine.Log = Log;
             GooglePlayGames.PlayGamesPlatform.AccountId = google;
             com.playGenesis.VkUnityPlugin.VkApi.AccountId = vk;
@@ -45,6 +46,7 @@ namespace Tests
             foreach (var name in new[] { "_storeController", "_storeExtensionProvider" })
                 typeof(IxnoTec.Client.Purchase.Purchuser).GetField(name, BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
             typeof(LobbyCatManager).GetField("welcomeSaid", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
+            typeof(com.playGenesis.VkUnityPlugin.VkApi).GetField("_instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
         }
 
         // Runs the typed commands; returns what they printed. A command the screen cannot take fails the test.
@@ -64,9 +66,9 @@ namespace Tests
         public string Look(string under = "") => Do("look " + under);
 
         // Signs in with the Google stand-in from the login scene and waits for the lobby.
-        public static Game InLobby(string account = "g1", int seed = 1, string prefs = null)
+        public static Game InLobby(string account = "g1", int seed = 1, string prefs = null, string users = null)
         {
-            var game = new Game(google: account, seed: seed, prefs: prefs);
+            var game = new Game(google: account, seed: seed, prefs: prefs, users: users);
             game.Do("click Google Login", "wait 3");
             Assert.Equal("Lobby Scene", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
             return game;

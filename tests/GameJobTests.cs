@@ -1,6 +1,7 @@
 // Jobs 8 (game and Baikoh tutorials), 23-25: matchmaking, the duel against the AI, Baikoh.
 using System.Linq;
 using System.Text.RegularExpressions;
+using IxnoTec.Lib.Util;
 using IxnoTec.Protocol;
 using UnityEngine;
 using UnityEngine.Analytics;
@@ -66,6 +67,8 @@ namespace Tests
             game.Do("click Emotes", "click Emote 0");
             Assert.Contains("Player 1 Emote", game.Look());
 
+            // A glove is charged for a loss once the glove timer's second has passed.
+            GamePrefs.GlovesTimer = Utils.GetCurrentTimestamp() - 1;
             string result = PlayDuel(game, true);
             Assert.Equal(0, GamePrefs.ActionBoosters[0]);
             Assert.Equal(0, Game.User().Boosters[0]);

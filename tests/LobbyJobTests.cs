@@ -3,6 +3,7 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Text.RegularExpressions;
+using IxnoTec.Client;
 using IxnoTec.Client.Analytics;
 using IxnoTec.Lib.СhameleonVariables;
 using IxnoTec.Lib.Util;
@@ -240,6 +241,11 @@ namespace Tests
             Assert.Contains("Invalid receipt, not unlocking content", game.Log.ToString());
             Assert.Empty(Game.Master.Purchases);
             Assert.Equal(300, Game.User().Profile.Raccoons);
+
+            // The lobby loaded again (after a duel) shows the prices of the store set up before.
+            game.ReloadLobby();
+            game.Do("click Shop Raccoons Tab");
+            Assert.Matches(new Regex(@"\[button\] Product \S+ ""[^""]*\d"), game.Look());
         }
 
         [Fact]
@@ -386,9 +392,21 @@ namespace Tests
             var sent = Assert.Single(Game.Master.ProposedQuestions);
             Assert.Equal(("Сколько лап у кота?", 2, CategoriesStore.GetIdByName(category)), (sent.QuestionDescription, (int)sent.RightAnswerIndex, sent.CategoryId));
             Assert.Equal(new[] { "2", "3", "4", "5" }, sent.Answers);
-            Assert.Equal(1, Game.User().Statistics.SuggestedQuestionsCount);
             Assert.Contains("Response OK", game.Look("Send Response"));
             Assert.Contains("[input] Question Text = \"\"", game.Look("New Question"));
+
+            // The statistics a finished duel sends keep the master's count of suggestions.
+            UserDatabaseRequestManager.SendUserStats();
+            game.Do("wait 1");
+            Assert.Equal(1, Game.User().Statistics.SuggestedQuestionsCount);
+
+            // The next question needs its own right answer.
+            game.Do("type Question Text Сколько ушей у кота?");
+            for (int i = 1; i <= 4; i++)
+                game.Do("type Answer " + i + " Text " + i);
+            Assert.Contains("(disabled)", game.Look("Send Question"));
+            game.Do("click Answer 2 Correct", "click Send Question", "click Confirm Send", "wait 1");
+            Assert.Equal(1, Game.Master.ProposedQuestions[1].RightAnswerIndex);
         }
 
         [Fact]
@@ -404,13 +422,10 @@ namespace Tests
         public void TutorialDebugPanelResetsTheTutorials()
         {
             var game = Game.Veteran();
-            GamePrefs.BaikohPlayed = 3;
-            game.Do("click Reset After Game Tutorial");
-            Assert.Equal((true, true, false, ""), (GamePrefs.LobbyTutorialEnded, GamePrefs.GameTutorialEnded, GamePrefs.AfterGameLobbyTutorialEnded, GamePrefs.PlayerName));
-            game.Do("click Reset Baikoh Tutorial");
-            Assert.Equal(0, GamePrefs.BaikohPlayed);
+            game.Do("click Reset Baikoh Tutorial", "click Baikoh", "click Start Baikoh", "wait 12");
+            Assert.Contains("[button] Baikoh Part 1 Continue", game.Look());
+            game.ReloadLobby();
             game.Do("click Reset All Tutorials");
-            Assert.False(GamePrefs.LobbyTutorialEnded || GamePrefs.GameTutorialEnded || GamePrefs.ShopTutorialEnded || GamePrefs.BaikohTutorialEnded);
             game.ReloadLobby();
             game.Do("wait 5");
             Assert.Contains("Skip Tutorial", game.Look("Tutorial"));

@@ -63,19 +63,24 @@ namespace Tests
         public void NextStartSignsInAgainFromTheRememberedPlatform()
         {
             string prefs = Path.Combine(Path.GetTempPath(), System.Guid.NewGuid() + ".prefs");
+            string users = Path.ChangeExtension(prefs, ".users");
             try
             {
-                Game.InLobby("g5", prefs: prefs);
+                Game.InLobby("g5", prefs: prefs, users: users).Do("type Nickname Енот", "click Nickname OK", "wait 5", "click Skip Tutorial", "wait 2");
 
-                var game = new Game(google: "g5", prefs: prefs);
+                // A new master that loads its users; the remembered platform signs the same player in.
+                var game = new Game(google: "g5", prefs: prefs, users: users);
                 Assert.Contains("Подключение", game.Look("Logo"));
                 game.Do("wait 3");
                 Assert.Equal("Lobby Scene", Scene);
                 Assert.Single(Game.Master.Users);
+                Assert.DoesNotContain("Nickname OK", game.Look("Nickname Panel"));
+                Assert.Contains("[text] Raccoons: 300", game.Look("Top Bar"));
             }
             finally
             {
                 File.Delete(prefs);
+                File.Delete(users);
             }
         }
 
@@ -88,6 +93,13 @@ namespace Tests
             Assert.Equal(-1, GamePrefs.LastLoginPlatform);
             Assert.False(Msf.Client.Auth.IsLoggedIn);
             Assert.Contains("[button] Google Login", game.Look());
+
+            // The login scene's second VK manager destroys itself in Awake: a VK sign-in is handled once.
+            com.playGenesis.VkUnityPlugin.VkApi.AccountId = "vk7";
+            game.Do("click VK Login", "wait 3");
+            Assert.Equal("Lobby Scene", Scene);
+            var loggedIn = typeof(com.playGenesis.VkUnityPlugin.VkApi).GetField("LoggedIn", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
+            Assert.Single(((System.Delegate)loggedIn.GetValue(com.playGenesis.VkUnityPlugin.VkApi.VkApiInstance)).GetInvocationList());
         }
 
         [Fact]

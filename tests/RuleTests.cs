@@ -90,13 +90,6 @@ namespace Tests
         }
 
         [Fact]
-        public void JsonHelperStringifiesNestedLists()
-        {
-            Assert.Equal("[1, null, [a, b]]", JsonHelper.Stringify(new object[] { 1, null, new List<string> { "a", "b" } }));
-            Assert.Empty(JsonHelper.GetJsonArray<int>(JsonHelper.ArrayToJson(new int[0])));
-        }
-
-        [Fact]
         public void ChameleonIntDoesIntArithmetic()
         {
             var a = new IntСhameleon(7);

@@ -1,6 +1,7 @@
 // Jobs 26, 27 and 29: the multiplayer duel's game server and client, the room's lifecycle, the master-start and
 // client-connect screens, the admin counts panel and the object pool.
 using System.Linq;
+using System.Reflection;
 using Barebones.MasterServer;
 using NLog;
 using IxnoTec.Lib.Util;
@@ -130,11 +131,26 @@ namespace Tests
             Assert.Contains("Answer Text 3: Толстой", game.Look());
             other.SendData("Emote", "2");
             Assert.Contains("Player 2 Emote: Emote 2", game.Look());
-            other.SendData("Answer Given", "2", "1");
+
+            // The room's game server records each player's own answer (its round sets these fields in its process).
+            var recorder = new GameObject("Game Server").AddComponent<QuizGameServerController>();
+            var result = new GameResultPacket(1);
+            result.UsersGames[local.PlayerId] = new GameResultPacket.UserGame(local.PlayerId);
+            typeof(QuizGameServerController).GetField("game", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(recorder, result);
+            typeof(QuizGameServerController).GetField("currentQuestion", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(recorder, new QuestionPacket { AnswerIds = new[] { 10, 11, 12, 13 } });
+            QuizGameServerController.Instance = recorder;
+            game.Do("click Answer 1");
+            other.SendData("Answer Given", "2", "0");
+            Assert.Equal(10, result.UsersGames[local.PlayerId].Rounds.Single().AnswerId);
             local.ServerMessage(new[] { "Finish Round" });
             game.Do("wait 4");
-            Assert.Equal(2, callbacks);
+            Assert.Equal(3, callbacks);
             Assert.Matches(@"Player 2 Points: [1-9]", game.Look());
+
+            // The game could not start (the opponent left): the countdown to the duel against the AI starts again.
+            local.ServerMessage(new[] { "Restart AI Countdown" });
+            game.Do("wait 16");
+            Assert.IsType<ClientSingleplayerManager>(ClientGameManager.Instance);
         }
 
         [Fact]

@@ -50,19 +50,9 @@ namespace GooglePlayGames
         {
             public string id { get; private set; }
 
-            public string userName
-            {
-                get { return id; }
-            }
-
             public bool authenticated
             {
                 get { return !string.IsNullOrEmpty(id); }
-            }
-
-            public void Authenticate(Action<bool> callback)
-            {
-                Authenticate((success, error) => callback(success));
             }
 
             public void Authenticate(Action<bool, string> callback)

@@ -2,7 +2,8 @@
  * Stand-in for the game's master server, run in the same process (MasterServerBehaviour.StartServer starts it,
  * MasterServerBehaviour.Master reaches its state). It answers the framework's requests (login, rooms, spawn) and
  * every QuizMasterMessageCodes request from in-memory state seeded from the files in MasterData/ beside the
- * game assembly and from the client's avatar store (Resources/AvatarsStore.json), so ids and prices agree.
+ * game assembly and from the client's avatar store (Resources/AvatarsStore.json), so ids and prices agree. With a
+ * users file (UsersFile, the start's --users) the users are loaded from it and written back when they change.
  * Requests and answers arrive and leave as bytes; random choices go through UnityEngine.Random.
  */
 using System;
@@ -24,6 +25,11 @@ namespace Barebones.MasterServer
     public class QuizMaster
     {
         public static QuizMaster Running { get; private set; }
+
+        /// <summary>
+        /// The JSON file the users are kept in between starts; null keeps them in memory.
+        /// </summary>
+        public static string UsersFile;
 
         public static QuizMaster On(int port)
         {
@@ -100,13 +106,14 @@ namespace Barebones.MasterServer
         public readonly Dictionary<int, int> AvatarPrices = new Dictionary<int, int>();
         public string News;
 
-        public readonly Dictionary<int, User> Users = new Dictionary<int, User>();
+        public readonly Dictionary<int, User> Users;
         public readonly Dictionary<int, Game> Games = new Dictionary<int, Game>();
         public readonly Dictionary<int, Room> Rooms = new Dictionary<int, Room>();
         public readonly List<ProposedQuestionPacket> ProposedQuestions = new List<ProposedQuestionPacket>();
         public readonly List<PurchaseInfoPacket> Purchases = new List<PurchaseInfoPacket>();
         private readonly Dictionary<ClientSocket, Peer> peers = new Dictionary<ClientSocket, Peer>();
         private int lastPeerId;
+        private string savedUsers;
 
         private QuizMaster(int port)
         {
@@ -118,6 +125,9 @@ namespace Barebones.MasterServer
             Boosters = seed["Boosters"].ToObject<List<Booster>>();
             Questions = JsonConvert.DeserializeObject<List<Question>>(File.ReadAllText(Path.Combine(folder, "Questions.json")));
             News = File.ReadAllText(Path.Combine(folder, "News.txt")).Trim();
+            Users = File.Exists(UsersFile)
+                ? JsonConvert.DeserializeObject<Dictionary<int, User>>(savedUsers = File.ReadAllText(UsersFile))
+                : new Dictionary<int, User>();
 
             var avatars = Resources.Load<AvatarsStore>("AvatarsStore");
             AvatarPrices[1] = avatars.LevRomanovAvatar.Price;
@@ -144,6 +154,18 @@ namespace Barebones.MasterServer
         }
 
         public ResponseStatus Handle(ClientSocket socket, short opCode, byte[] data, out byte[] answer)
+        {
+            var status = Answer(socket, opCode, data, out answer);
+            if (UsersFile != null)
+            {
+                var users = JsonConvert.SerializeObject(Users, Formatting.Indented);
+                if (users != savedUsers)
+                    File.WriteAllText(UsersFile, savedUsers = users);
+            }
+            return status;
+        }
+
+        private ResponseStatus Answer(ClientSocket socket, short opCode, byte[] data, out byte[] answer)
         {
             Peer peer;
             if (!peers.TryGetValue(socket, out peer))
@@ -264,6 +286,8 @@ namespace Barebones.MasterServer
                 {
                     var statistics = Read(data, new UserStatisticsPacket());
                     if (!Users.TryGetValue(statistics.UserId, out user)) break;
+                    // The master counts suggested questions itself (UserSendQuestion); the client's copy does not.
+                    statistics.SuggestedQuestionsCount = user.Statistics.SuggestedQuestionsCount;
                     user.Statistics = statistics;
                     return Ok(out answer);
                 }

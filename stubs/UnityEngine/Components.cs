@@ -87,7 +87,7 @@ namespace UnityEngine
     [System.AttributeUsage(System.AttributeTargets.Class, AllowMultiple = true)]
     public sealed class RequireComponent : System.Attribute
     {
-        public System.Type m_Type0, m_Type1, m_Type2;
+        public System.Type m_Type0;
 
         public RequireComponent(System.Type requiredComponent) { m_Type0 = requiredComponent; }
     }

@@ -110,13 +110,13 @@ namespace UnityEngine
             }
 
             foreach (MonoBehaviour mb in Behaviours())
-                if (mb.awoken && !mb.started && mb.enabledField && mb.gameObject.activeInHierarchy)
+                if (mb.awoken && !mb.started && mb.enabledField && mb.gameObject.activeInHierarchy && !Doomed(mb))
                 {
                     mb.started = true;
                     Guard(() => mb.Call("Start"));
                 }
             foreach (MonoBehaviour mb in Behaviours())
-                if (mb.started && mb.enabledField && mb.gameObject.activeInHierarchy) Guard(() => mb.Call("Update"));
+                if (mb.started && mb.enabledField && mb.gameObject.activeInHierarchy && !Doomed(mb)) Guard(() => mb.Call("Update"));
 
             foreach (Coroutine c in coroutines.ToList()) Guard(c.Step);
             coroutines.RemoveAll(c => c.done);
@@ -162,6 +162,12 @@ namespace UnityEngine
         internal static IEnumerable<MonoBehaviour> Behaviours()
         {
             return objects.ToList().SelectMany(go => go.components.OfType<MonoBehaviour>().ToList()).Where(mb => mb);
+        }
+
+        // A behaviour destroyed (or on an object destroyed) this frame, e.g. in its Awake, gets no Start or Update.
+        private static bool Doomed(MonoBehaviour mb)
+        {
+            return destroyQueue.Contains(mb) || destroyQueue.Contains(mb.gameObject);
         }
 
         internal static MethodInfo FindMethod(Type type, string name)

@@ -69,8 +69,7 @@ namespace UnityEngine
         {
             if (typeof(Transform).IsAssignableFrom(type)) return _transform;
             foreach (RequireComponent r in type.GetCustomAttributes(typeof(RequireComponent), true))
-                foreach (Type needed in new[] { r.m_Type0, r.m_Type1, r.m_Type2 })
-                    if (needed != null && GetComponent(needed) == null) AddComponent(needed);
+                if (GetComponent(r.m_Type0) == null) AddComponent(r.m_Type0);
             var c = (Component)Activator.CreateInstance(type, true);
             Attach(c);
             if (activeInHierarchy) Engine.Wake(this);

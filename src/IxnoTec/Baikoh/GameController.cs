@@ -57,7 +57,7 @@ namespace IxnoTec.Baikoh
             _secondTime -= 1f;
             TimerCounterChangedEvent.Invoke(--_secondsLeft);
 
-            // Nothing here forms words, so a round collects no coins and sets no record
+            // At 0 seconds the round ends, with no coins and no record
             if (_secondsLeft == 0)
                 StateController.Instance.OnEndRoundStart.Invoke(0, 0);
         }

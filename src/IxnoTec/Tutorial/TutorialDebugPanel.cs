@@ -34,6 +34,7 @@ namespace IxnoTec.Tutorial
         {
             GamePrefs.BaikohPlayed = 0;
             GamePrefs.BaikohTimer = null;
+            GamePrefs.BaikohTutorialEnded = false;
         }
 
         public void ResetAdditionalTutorials()

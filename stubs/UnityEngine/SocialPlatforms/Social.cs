@@ -22,14 +22,12 @@ namespace UnityEngine.SocialPlatforms
 
     public interface IUserProfile
     {
-        string userName { get; }
         string id { get; }
     }
 
     public interface ILocalUser : IUserProfile
     {
         bool authenticated { get; }
-        void Authenticate(Action<bool> callback);
         void Authenticate(Action<bool, string> callback);
     }
 }

@@ -3,8 +3,9 @@
  * once the store reports in, starts purchases by id, and checks receipts before telling the
  * caller. InitializePurchasing must run first; the store then calls OnInitialized or
  * OnInitializeFailed, and later ProcessPurchase or OnPurchaseFailed for each purchase. The
- * controller and extensions are static, so initialization is shared by every instance, while the
- * button map and purchase callback belong to the instance that initialized.
+ * controller and extensions are static, so initialization is shared by every instance; the button
+ * map and purchase callback are static too and belong to the latest call, which the store (still
+ * holding the first listener) then reaches.
  */
 using System;
 using System.Collections.Generic;
@@ -17,26 +18,28 @@ namespace IxnoTec.Client.Purchase {
         private static IStoreController _storeController;
         private static IExtensionProvider _storeExtensionProvider;
 
-        private Dictionary<string, PurchaseButton> _buttonsMap;
-        private Action<PurchaseEventArgs> _onPurchased;
+        private static Dictionary<string, PurchaseButton> _buttonsMap;
+        private static Action<PurchaseEventArgs> _onPurchased;
 
         public void InitializePurchasing(PurchaseButton[] buttonProducts, Action<PurchaseEventArgs> onPurchased) {
-            // Returns without doing anything once any instance has initialized, so the first
-            // caller's buttons and callback are the ones used.
-            if (IsInitialized()) {
-                return;
-            }
-
             _onPurchased = onPurchased;
-
-            ConfigurationBuilder builder = ConfigurationBuilder.Instance(StandardPurchasingModule.Instance());
 
             _buttonsMap = new Dictionary<string, PurchaseButton>();
             foreach (var buttonProduct in buttonProducts) {
-                builder.AddProduct(buttonProduct.GetId(), ProductType.Consumable);
                 // A second button with the same id makes Dictionary.Add throw, aborting setup
                 // before the store is initialized.
                 _buttonsMap.Add(buttonProduct.GetId(), buttonProduct);
+            }
+
+            // Once any instance has initialized the store, this call's buttons get their prices at once.
+            if (IsInitialized()) {
+                ShowPrices();
+                return;
+            }
+
+            ConfigurationBuilder builder = ConfigurationBuilder.Instance(StandardPurchasingModule.Instance());
+            foreach (var productId in _buttonsMap.Keys) {
+                builder.AddProduct(productId, ProductType.Consumable);
             }
 
             UnityPurchasing.Initialize(this, builder);
@@ -99,7 +102,10 @@ namespace IxnoTec.Client.Purchase {
 
             _storeController = controller;
             _storeExtensionProvider = extensions;
+            ShowPrices();
+        }
 
+        private static void ShowPrices() {
             // Every store product came from a button, so each id is in the map; the localized
             // price string becomes the button text.
             foreach (var product in _storeController.products.all) {
