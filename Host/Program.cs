@@ -40,7 +40,7 @@ namespace Host
             }
 
             // The game's NLog loggers (the game server's room log) write to standard output too.
-            NLog.LogManager.Setup().LoadConfiguration(c => c.ForLogger().FilterMinLevel(NLog.LogLevel.Debug).WriteToConsole());
+            LogManager.Setup().LoadConfiguration(c => c.ForLogger().FilterMinLevel(LogLevel.Debug).WriteToConsole());
             RegisterScenes();
             Start(scene, server);
             var commands = new Commands(Console.Out);

@@ -42,7 +42,7 @@ namespace Tests
             Random.InitState(seed);
             UnityEngine.Purchasing.StandInStore.PaymentApprover = null;
             UnityEngine.Analytics.Analytics.SentEvents.Clear();
-            // The store is set up and the cat says welcome once a process: each test starts as a fresh process.
+            // The store is set up, the cat says welcome and the VK plug-in is made once a process: each test starts as a fresh process.
             foreach (var name in new[] { "_storeController", "_storeExtensionProvider" })
                 typeof(IxnoTec.Client.Purchase.Purchuser).GetField(name, BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
             typeof(LobbyCatManager).GetField("welcomeSaid", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
@@ -75,9 +75,9 @@ namespace Tests
         }
 
         // A player who named himself and skipped the lobby tutorial (with its reward).
-        public static Game Veteran(string account = "g1", int seed = 1)
+        public static Game Veteran(string account = "g1", int seed = 1, string prefs = null, string users = null)
         {
-            var game = InLobby(account, seed);
+            var game = InLobby(account, seed, prefs, users);
             game.Do("type Nickname Енот", "click Nickname OK", "wait 5", "click Skip Tutorial", "wait 2");
             Assert.True(GamePrefs.LobbyTutorialEnded);
             return game;

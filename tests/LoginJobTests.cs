@@ -1,5 +1,6 @@
 // Jobs 1-7 and 27: the start, the sign-ins, log out, the nickname, the master-start and client-connect screens.
 using System.IO;
+using System.Reflection;
 using Barebones.MasterServer;
 using IxnoTec.Protocol;
 using UnityEngine;
@@ -66,7 +67,7 @@ namespace Tests
             string users = Path.ChangeExtension(prefs, ".users");
             try
             {
-                Game.InLobby("g5", prefs: prefs, users: users).Do("type Nickname Енот", "click Nickname OK", "wait 5", "click Skip Tutorial", "wait 2");
+                Game.Veteran("g5", prefs: prefs, users: users);
 
                 // A new master that loads its users; the remembered platform signs the same player in.
                 var game = new Game(google: "g5", prefs: prefs, users: users);
@@ -98,7 +99,7 @@ namespace Tests
             com.playGenesis.VkUnityPlugin.VkApi.AccountId = "vk7";
             game.Do("click VK Login", "wait 3");
             Assert.Equal("Lobby Scene", Scene);
-            var loggedIn = typeof(com.playGenesis.VkUnityPlugin.VkApi).GetField("LoggedIn", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
+            var loggedIn = typeof(com.playGenesis.VkUnityPlugin.VkApi).GetField("LoggedIn", BindingFlags.NonPublic | BindingFlags.Instance);
             Assert.Single(((System.Delegate)loggedIn.GetValue(com.playGenesis.VkUnityPlugin.VkApi.VkApiInstance)).GetInvocationList());
         }
 

@@ -4,8 +4,8 @@
  * caller. InitializePurchasing must run first; the store then calls OnInitialized or
  * OnInitializeFailed, and later ProcessPurchase or OnPurchaseFailed for each purchase. The
  * controller and extensions are static, so initialization is shared by every instance; the button
- * map and purchase callback are static too and belong to the latest call, which the store (still
- * holding the first listener) then reaches.
+ * map and purchase callback are static too and belong to the latest call, whichever instance the
+ * store holds as its listener.
  */
 using System;
 using System.Collections.Generic;
