@@ -38,6 +38,11 @@ public class BasicsClientConnector : MonoBehaviour
         Msf.Connection.Connect(Ip.text, int.Parse(Port.text));
     }
 
+    void OnDestroy()
+    {
+        Msf.Connection.StatusChanged -= OnConnectionStatusChanged;
+    }
+
     private void OnConnectionStatusChanged(ConnectionStatus status)
     {
         StatusText.text = status.ToString();

@@ -95,6 +95,7 @@ public class QuizGameServerController : NetworkBehaviour
         {
             if (error != null)
             {
+                StartCoroutine(AbortGame("game id request failed: " + error));
                 return;
             }
 
@@ -113,6 +114,7 @@ public class QuizGameServerController : NetworkBehaviour
         {
             if (error != null)
             {
+                StartCoroutine(AbortGame("categories request failed: " + error));
                 return;
             }
 
@@ -153,6 +155,7 @@ public class QuizGameServerController : NetworkBehaviour
         {
             if (error != null)
             {
+                StartCoroutine(AbortGame("question request failed: " + error));
                 return;
             }
             currentQuestion = packet;

@@ -33,6 +33,7 @@ public class QuizNetworkManager : NetworkManager {
     {
         int count = GameRoom.GetPlayers().Count;
         GameObject playerObj = Instantiate(playerPrefab);
+        playerObj.GetComponent<QuizPlayerController>().PlayerId = UnetPlayer.AccountInfo.UserId;
         QuizGameServerController.GameStatus = string.Format("Player joined. {0} players in room.", count);
         NetworkServer.AddPlayerForConnection(UnetPlayer.Connection, playerObj, (short)count);
         if (GameRoom.GetPlayers().Count == GameRoom.MaxPlayers)
@@ -129,6 +130,7 @@ public class QuizNetworkManager : NetworkManager {
     private void OnDestroy()
     {
         GameRoom.PlayerJoined -= OnPlayerJoined;
+        GameRoom.PlayerLeft -= OnPlayerLeft;
     }
     #endregion Close
 }

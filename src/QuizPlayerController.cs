@@ -50,7 +50,7 @@ public class QuizPlayerController : NetworkBehaviour {
         switch (data[0])
         {
             case "Player Data":
-                PlayerId = int.Parse(data[3]); //receiver PlayerId
+                data[3] = PlayerId.ToString(); //receiver PlayerId, as the room access gave it
                 break;
             case "Booster Used":
                 QuizGameServerController.Instance.PlayerUsedBooster(PlayerId, int.Parse(data[1]), int.Parse(data[2]));

@@ -18,8 +18,11 @@ namespace Tests
     {
         private static string Scene => SceneManager.GetActiveScene().name;
 
-        [Fact]
-        public void GameServerRunsTheRoundsAndSendsTheResultToTheMaster()
+        [Theory]
+        [InlineData(null)]
+        [InlineData("game")]
+        [InlineData("question")]
+        public void GameServerRunsTheRoundsAndSendsTheResultToTheMaster(string failedRequest)
         {
             var game = new Game("Lobby Subscene", server: true);
             game.Do("wait 1");
@@ -45,9 +48,10 @@ namespace Tests
             Assert.Equal(2, players.Length);
             Assert.Equal(2, room.GetPlayers().Count);
 
-            // What each client's RpcSendPlayerData answers, then the ready checks until the rounds are done.
+            // What each client's RpcSendPlayerData answers (the second with the first's id: the server keeps the ids
+            // of their room access), then the ready checks until the rounds are done.
             for (int i = 0; i < 2; i++)
-                players[i].SendData("Player Data", "P" + i, "Кот", ids[i].ToString(), "0,-1,-1,0,-1,-1");
+                players[i].SendData("Player Data", "P" + i, "Кот", ids[0].ToString(), "0,-1,-1,0,-1,-1");
             game.Do("wait 1.5");
             Assert.Equal("Game Scene", Scene);
             Assert.True(Game.Master.Rooms[room.RoomId].IsPrivate);
@@ -60,7 +64,22 @@ namespace Tests
                     game.Do("wait 0.5");
                 }
             }
+            // A master that cannot give the game id (it is gone) or a question aborts the match.
+            if (failedRequest == "game")
+                typeof(QuizMaster).GetProperty("Running").SetValue(null, null);
+            if (failedRequest == "question")
+                Game.Master.Questions.Clear();
             Tick(2);
+            if (failedRequest == "question")
+            {
+                foreach (var p in players) p.ClientMessage("Callback");
+                Tick(1);
+            }
+            if (failedRequest != null)
+            {
+                Assert.Equal("Game aborted", QuizGameServerController.GameStatus);
+                return;
+            }
             Assert.Equal("Game started", QuizGameServerController.GameStatus);
             players[1].SendData("Booster Used", "3", "7");
             for (int round = 1; round <= 5; round++)
@@ -114,7 +133,6 @@ namespace Tests
             other.SendData("Player Data", "Соперник", "Кот", "77", "-1,-1,-1,-1,-1,-1");
             Assert.Contains("Search Status: Противник найден", game.Look("Opponent Search"));
             Assert.True(MatchDataScript.IsMultiplayer);
-            Assert.Equal(GamePrefs.UserId, local.PlayerId);
             QuizNetworkManager.Instance.ServerChangeScene(SceneLoader.GameSceneName);
             game.Do("wait 1");
             Assert.IsType<ClientMultiplayerManager>(ClientGameManager.Instance);
@@ -178,6 +196,13 @@ namespace Tests
             Assert.True(Msf.Client.Auth.IsLoggedIn);
             Assert.Contains("Online Count: 1", game.Look("Remote Control Panel"));
             Assert.Contains("In Game Count: 0", game.Look("Remote Control Panel"));
+
+            // A screen left behind hears no later status change.
+            var oldStatus = Object.FindObjectOfType<BasicsClientConnector>().StatusText;
+            SceneManager.LoadScene("Master Scene");
+            game.Do("wait 0.1");
+            Msf.Connection.Disconnect();
+            Assert.Equal("Connected", oldStatus.text);
 
             typeof(QuizMaster).GetProperty("Running").SetValue(null, null);
             game.Do("wait 1");

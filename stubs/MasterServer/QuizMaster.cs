@@ -84,7 +84,7 @@ namespace Barebones.MasterServer
             public RoomOptionsPacket Options;
             public bool IsPrivate;
             public readonly HashSet<int> Players = new HashSet<int>();
-            public readonly Dictionary<string, int> Tokens = new Dictionary<string, int>();
+            public readonly Dictionary<string, AccountInfoPacket> Tokens = new Dictionary<string, AccountInfoPacket>();
         }
 
         public class Game
@@ -95,6 +95,7 @@ namespace Barebones.MasterServer
         private class Peer
         {
             public int PeerId;
+            public int UserId;
             public bool IsLoggedIn;
         }
 
@@ -428,6 +429,7 @@ namespace Barebones.MasterServer
                 Users[id] = user;
             }
             peer.IsLoggedIn = true;
+            peer.UserId = user.Profile.UserId;
             return Ok(out answer, user.Profile.ToBytes());
         }
 
@@ -450,7 +452,7 @@ namespace Barebones.MasterServer
             if (room.Players.Count + room.Tokens.Count >= room.Options.MaxPlayers)
                 return Fail(out answer, "Room is full");
             var token = Guid.NewGuid().ToString("N");
-            room.Tokens[token] = peer.PeerId;
+            room.Tokens[token] = new AccountInfoPacket { PeerId = peer.PeerId, UserId = peer.UserId };
             return Ok(out answer, new RoomAccessPacket
             {
                 RoomId = roomId,
@@ -464,12 +466,12 @@ namespace Barebones.MasterServer
         private ResponseStatus ValidateRoomAccess(RoomAccessPacket access, out byte[] answer)
         {
             Room room;
-            int peerId;
-            if (!Rooms.TryGetValue(access.RoomId, out room) || !room.Tokens.TryGetValue(access.Token, out peerId))
+            AccountInfoPacket account;
+            if (!Rooms.TryGetValue(access.RoomId, out room) || !room.Tokens.TryGetValue(access.Token, out account))
                 return Fail(out answer, "Invalid access token");
             room.Tokens.Remove(access.Token);
-            room.Players.Add(peerId);
-            return Ok(out answer, new AccountInfoPacket { PeerId = peerId }.ToBytes());
+            room.Players.Add(account.PeerId);
+            return Ok(out answer, account.ToBytes());
         }
 
         /// <summary>

@@ -39,7 +39,7 @@ namespace IxnoTec.Client
 				if (packet == null || error != null)
 				{
 					LogoSceneController.LoginFailed();
-					if (error.Equals("Wrong version"))
+					if ("Wrong version".Equals(error))
 					{
 						onFailCallback("Устаревшая версия приложения");
 					}
@@ -63,6 +63,7 @@ namespace IxnoTec.Client
 				if (packet == null || error != null)
 				{
 					Logs.Error(error);
+					callback(error);
 					return;
 				}
 				

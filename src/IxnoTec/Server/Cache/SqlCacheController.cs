@@ -17,7 +17,7 @@ namespace IxnoTec.Server.Cache
 			{
 				lock (_lock)
 				{
-					_cache.Add(key, item);
+					_cache[key] = item;
 				}
 			}
 			else
