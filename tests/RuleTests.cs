@@ -106,6 +106,7 @@ namespace Tests
             b--;
             Assert.Equal((8, 1), (a.Value, b.Value));
             Assert.True(a > b && b < a && a >= 8 && 8 <= a && a == 8 && a != b && 2 > b);
+            Assert.Contains(new IntСhameleon(8), new HashSet<IntСhameleon> { a });
             Assert.Equal("8", a.ToString());
         }
 
@@ -138,6 +139,9 @@ namespace Tests
             timers.AddTimeout(1f, () => plain++);
             uint p = timers.AddTimeout(1f, () => paused++);
             uint s = timers.AddTimeout(1f, () => stopped++);
+            uint self = 0;
+            self = timers.AddTimeout(0.5f, () => stopped++, covered => timers.StopTimer(self));
+            Assert.True(timers.StopTimer(timers.AddTimeout(0.5f, () => stopped++)));
             Engine.Run(0.1f);
             uint q = timers.AddTimeout(0.5f, () => pausedAtOnce++);
             Assert.True(timers.Pause(q));
@@ -154,6 +158,20 @@ namespace Tests
             Engine.Run(0.2f);
             Assert.Equal((1, 1), (paused, pausedAtOnce));
             Assert.False(timers.Pause(p));
+        }
+
+        [Fact]
+        public void TransformationManagerTakesAMoveOrScaleStartedAgainInTheSameFrameOrFromItsCallback()
+        {
+            Game.Reset();
+            var moves = TransformationManager.Instance;
+            var obj = new GameObject("Moved").transform;
+            moves.Move(obj, Vector2.zero, Vector2.one, 0.2f);
+            moves.Move(obj, Vector2.zero, Vector2.right, 0.2f, () => moves.Move(obj, Vector2.right, Vector2.up, 0.2f));
+            moves.Scale(obj, Vector2.zero, Vector2.one, 0.2f);
+            moves.Scale(obj, Vector2.zero, Vector2.right, 0.2f, () => moves.Scale(obj, Vector2.right, Vector2.up, 0.2f));
+            Engine.Run(1f);
+            Assert.Equal((Vector2.up, Vector2.up), ((Vector2)obj.localPosition, (Vector2)obj.localScale));
         }
 
         [Fact]

@@ -72,6 +72,7 @@ namespace IxnoTec.Lib.Util
         public override void Awake()
         {
             base.Awake();
+            if (this != Instance) return;
             random = new System.Random();
             SceneManager.activeSceneChanged += (prevScene, nextScene) =>
             {
@@ -92,7 +93,8 @@ namespace IxnoTec.Lib.Util
 
             foreach (var keyValuePair in _tasks.ToList())
             {
-                var task = keyValuePair.Value;
+                TimeTask task;
+                if (!_tasks.TryGetValue(keyValuePair.Key, out task)) continue;
 
                 if (!task.IsPaused && task.PausedTime > 0)
                 {
@@ -111,8 +113,8 @@ namespace IxnoTec.Lib.Util
                 }
                 else
                 {
-                    task.InvokeTick(Time.unscaledTime - task.StartTime);
                     _tasks[keyValuePair.Key] = task;
+                    task.InvokeTick(Time.unscaledTime - task.StartTime);
                 }
             }
 
@@ -144,7 +146,7 @@ namespace IxnoTec.Lib.Util
         /// <param name="id"></param>
         public bool StopTimer(uint id)
         {
-            return _tasks.Remove(id);
+            return _tasks.Remove(id) || _newTasks.Remove(id);
         }
 
         /// <summary>
@@ -153,6 +155,7 @@ namespace IxnoTec.Lib.Util
         public void StopAll()
         {
             _tasks.Clear();
+            _newTasks.Clear();
         }
 
         /// <summary>

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 
@@ -29,8 +30,8 @@ namespace IxnoTec.Lib.Util
                 LeadTime = leadTime;
                 StartTime = Time.unscaledTime;
 
-                OnCompleteHandler += onCompletCallback;
-                OnMoveHandler += onMoveCallback;
+                OnCompleteHandler = onCompletCallback;
+                OnMoveHandler = onMoveCallback;
             }
         }
 
@@ -54,8 +55,8 @@ namespace IxnoTec.Lib.Util
                 Seconds = seconds;
                 StartTime = Time.unscaledTime;
 
-                OnCompleteHandler += onCompletCallback;
-                OnScaleHandler += onScaleCallback;
+                OnCompleteHandler = onCompletCallback;
+                OnScaleHandler = onScaleCallback;
             }
         }
 
@@ -85,6 +86,7 @@ namespace IxnoTec.Lib.Util
         public override void Awake()
         {
             base.Awake();
+            if (this != Instance) return;
 
             SceneManager.activeSceneChanged += (prevScene, nextScene) =>
             {
@@ -110,7 +112,7 @@ namespace IxnoTec.Lib.Util
             }
             else
             {
-                _newMovebleObjects.Add(obj, new MovementTask(obj, start, finish, leadTime, onCompletCallback, onMoveCallback));
+                _newMovebleObjects[obj] = new MovementTask(obj, start, finish, leadTime, onCompletCallback, onMoveCallback);
             }
         }
 
@@ -125,7 +127,7 @@ namespace IxnoTec.Lib.Util
             }
             else
             {
-                _newScalableObjects.Add(obj, new ScalingTask(obj, start, finish, leadTime, onCompletCallback, onScaleCallback));
+                _newScalableObjects[obj] = new ScalingTask(obj, start, finish, leadTime, onCompletCallback, onScaleCallback);
             }
         }
 
@@ -150,9 +152,10 @@ namespace IxnoTec.Lib.Util
             }
             _newMovebleObjects.Clear();
 
-            var garbage = new List<Transform>();
-            foreach (KeyValuePair<Transform, MovementTask> task in _movebleObjects)
+            foreach (KeyValuePair<Transform, MovementTask> task in _movebleObjects.ToList())
             {
+                if (!_movebleObjects.ContainsKey(task.Key)) continue;
+
                 float coveredDistance = (Time.unscaledTime - task.Value.StartTime) / task.Value.LeadTime;
 
                 task.Value.Obj.transform.localPosition = Vector3.Lerp(task.Value.Start, task.Value.Finish, coveredDistance);
@@ -165,18 +168,13 @@ namespace IxnoTec.Lib.Util
                 if (1 - coveredDistance <= ALLOWABLE_ERROR)
                 {
                     task.Value.Obj.localPosition = task.Value.Finish;
+                    _movebleObjects.Remove(task.Key);
 
                     if (task.Value.OnCompleteHandler != null && task.Value.OnCompleteHandler.GetInvocationList().Length > 0)
                     {
                         task.Value.OnCompleteHandler();
                     }
-                    garbage.Add(task.Key);
                 }
-            }
-
-            foreach (Transform element in garbage)
-            {
-                _movebleObjects.Remove(element);
             }
         }
 
@@ -188,9 +186,10 @@ namespace IxnoTec.Lib.Util
             }
             _newScalableObjects.Clear();
 
-            var garbage = new List<Transform>();
-            foreach (KeyValuePair<Transform, ScalingTask> task in _scalableObjects)
+            foreach (KeyValuePair<Transform, ScalingTask> task in _scalableObjects.ToList())
             {
+                if (!_scalableObjects.ContainsKey(task.Key)) continue;
+
                 float coveredDistance = (Time.unscaledTime - task.Value.StartTime) / task.Value.Seconds;
 
                 task.Value.Obj.localScale = Vector3.Lerp(task.Value.Start, task.Value.Finish, coveredDistance);
@@ -202,18 +201,13 @@ namespace IxnoTec.Lib.Util
 
                 if (1 - coveredDistance <= ALLOWABLE_ERROR)
                 {
-                    garbage.Add(task.Key);
+                    _scalableObjects.Remove(task.Key);
 
                     if (task.Value.OnCompleteHandler != null && task.Value.OnCompleteHandler.GetInvocationList().Length > 0)
                     {
                         task.Value.OnCompleteHandler();
                     }
                 }
-            }
-
-            foreach (Transform element in garbage)
-            {
-                _scalableObjects.Remove(element);
             }
         }
         #endregion

@@ -202,7 +202,7 @@ namespace IxnoTec.Lib.СhameleonVariables
                 return false;
 
             var v = (IntСhameleon)other;
-            return _value == v._value && _secret == v._secret;
+            return Value == v.Value;
         }
 
         public bool Equals(IntСhameleon other)
@@ -215,8 +215,7 @@ namespace IxnoTec.Lib.СhameleonVariables
             unchecked
             {
                 int result = 0;
-                result = (result * 397) ^ _value;
-                result = (result * 397) ^ _secret;
+                result = (result * 397) ^ Value;
                 return result;
             }
         }
