@@ -252,16 +252,16 @@ namespace Host
             Button("Reset Baikoh Tutorial", debugObject.transform, debug.ResetBaikohTutorial);
             Button("Reset Additional Tutorials", debugObject.transform, debug.ResetAdditionalTutorials);
 
-            // Bottom menu: the buttons pass the panel's index (1 shop, 2 home, 3 new question, 4 options)
+            // Bottom menu: the buttons pass the panel's index (2 shop, 3 home, 4 new question, 5 options; 1, friends, has no panel here)
             var menuObject = Obj("Bottom Menu", canvas);
             var menu = Add<LobbyMenuManager>(menuObject);
-            var menuPanels = new[] { null, shopObject, homeObject, questionObject, optionsObject };
-            string[] menuNames = { null, "Menu Shop", "Menu Home", "Menu New Question", "Menu Options" };
+            var menuPanels = new[] { null, null, shopObject, homeObject, questionObject, optionsObject };
+            string[] menuNames = { null, null, "Menu Shop", "Menu Home", "Menu New Question", "Menu Options" };
             menu.BottomButtonImages = new UI.Image[menuPanels.Length];
             menu.BottomActiveSprites = new Sprite[menuPanels.Length];
             menu.BottomInactiveSprites = new Sprite[menuPanels.Length];
             menu.MenuPanelAnims = new Animation[menuPanels.Length];
-            for (int i = 1; i < menuPanels.Length; i++)
+            for (int i = 2; i < menuPanels.Length; i++)
             {
                 int panel = i;
                 menu.BottomButtonImages[i] = Button(menuNames[i], menuObject.transform, () => menu.BottomButtonPressed(panel)).GetComponent<UI.Image>();
@@ -281,7 +281,7 @@ namespace Host
             var buyItem = Button("Buy Item", it, null, "Купить");
             Set(item, "_coins", Text("Item Coins", it));
             Set(item, "_animatedItemImage", Add<UI.Image>("Flying Item", it, null, false));
-            Set(item, "_homeButton", menu.BottomButtonImages[2].transform);
+            Set(item, "_homeButton", menu.BottomButtonImages[3].transform);
             Set(item, "_itemImage", Image("Item Image", it));
             Set(item, "_title", Text("Item Title", it));
             Set(item, "_description", Text("Item Description", it));

@@ -109,6 +109,7 @@ public class AvatarManager : MonoBehaviour {
             ai = AvatarsStore.PurchasableAvatars[i];
             script += string.Format("({0}, '{1}', {2}, {3}), \n", ai.Id, ai.Name, ai.Price, true);
         }
+        script = script.TrimEnd(',', ' ', '\n') + ";\n";
 
         System.IO.File.WriteAllText(UnityEngine.Application.dataPath + "\\AvatarInsertSQL.txt", script);
     }

@@ -78,8 +78,8 @@ public class HomeManager : MonoBehaviour
         int totalDone = 0;
         int totalCorrect = 0;
 
-        float maxment = 0;
-        float minment = 1;
+        float maxment = -1;
+        float minment = 2;
 
         int maxidx = 0;
         int minidx = 0;

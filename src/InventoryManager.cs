@@ -247,13 +247,13 @@ public class InventoryManager : MonoBehaviour
                 for (int i = 0; i < 9; i++)
                 {
                     tmp = EquipmentLists[0].list[i];
-                    tmp.SetSelection(tmp.Amount > 0 && (i % 3 == 0 || i % 3 == selectIdx));
+                    tmp.SetSelection(selectIdx < 3 && tmp.Amount > 0 && (i % 3 == 0 || i % 3 == selectIdx));
                 }
 
                 for (int i = 0; i < 12; i++)
                 {
                     tmp = EquipmentLists[1].list[i];
-                    tmp.SetSelection(tmp.Amount > 0);
+                    tmp.SetSelection(selectIdx >= 3 && tmp.Amount > 0);
                 }
             }
             for (int i = 0; i < 3; i++)

@@ -88,7 +88,7 @@ public class LobbyMenuManager : MonoBehaviour
 
 		animationBlock = false;
 
-	    switch ((int) pressedPanel + 1)
+	    switch ((int) current)
 	    {
             case (int)Panel.Shop:
                 if(!GamePrefs.ShopTutorialEnded)

@@ -29,6 +29,7 @@ public class PlayersManager : MonoBehaviour
 
         theseAnimations = new Queue<EquipmentList>();
         enemyAnimations = new Queue<EquipmentList>();
+        thisPlayed = enemyPlayed = false;
     }
 
     public static void Init(bool isMultiplayer)

@@ -149,8 +149,12 @@ public class QuestionsManager : MonoBehaviour {
 
 		if (playerAnswers[0] == -1)
 			PlayerAnswer(1, -2, 0);
+		else if (playerAttempts[0] > 0)
+			PlayerAnswer(1, playerAnswers[0], 0);
 		if (playerAnswers[1] == -1)
 			PlayerAnswer(2, -2, 0);
+		else if (playerAttempts[1] > 0)
+			PlayerAnswer(2, playerAnswers[1], 0);
 	}
 
 	bool BothPlayersFinished () {

@@ -32,7 +32,7 @@ public class SceneLoader
 
     public static void UnloadScene(string sceneName)
     {
-        SceneManager.UnloadSceneAsync(LobbySubsceneName);
+        SceneManager.UnloadSceneAsync(sceneName);
     }
 
     /// <summary>

@@ -72,11 +72,12 @@ public class ScrollSnapRect : MonoBehaviour, IBeginDragHandler, IEndDragHandler,
         // animates x.
         if (scroll.horizontal)
         {
-            // Moves a fixed share of the remaining gap each frame: with DecelerationRate 10 at 60
+            // Moves a fixed share of the remaining gap each frame, in unscaled time so that it also runs
+            // while the game is paused: with DecelerationRate 10 at 60
             // fps the factor is about 0.17, and Min caps it at 1 on long frames so it never
             // overshoots. Because this only approaches the target, a closeness threshold ends the
             // animation.
-            scroll.horizontalNormalizedPosition = Mathf.Lerp(scroll.horizontalNormalizedPosition, LerpTo.x, Mathf.Min(DecelerationRate * Time.deltaTime, 1));
+            scroll.horizontalNormalizedPosition = Mathf.Lerp(scroll.horizontalNormalizedPosition, LerpTo.x, Mathf.Min(DecelerationRate * Time.unscaledDeltaTime, 1));
             if (Mathf.Abs(scroll.horizontalNormalizedPosition - LerpTo.x) < 0.01f)
             {
                 // Snapping exactly and zeroing velocity stops the ScrollRect's own inertia from
@@ -90,7 +91,7 @@ public class ScrollSnapRect : MonoBehaviour, IBeginDragHandler, IEndDragHandler,
         }
         else if (scroll.vertical)
         {
-            scroll.verticalNormalizedPosition = Mathf.Lerp(scroll.verticalNormalizedPosition, LerpTo.y, Mathf.Min(DecelerationRate * Time.deltaTime, 1));
+            scroll.verticalNormalizedPosition = Mathf.Lerp(scroll.verticalNormalizedPosition, LerpTo.y, Mathf.Min(DecelerationRate * Time.unscaledDeltaTime, 1));
             if (Mathf.Abs(scroll.verticalNormalizedPosition - LerpTo.y) < 0.0001f)
             {
                 scroll.normalizedPosition = LerpTo;

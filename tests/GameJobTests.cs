@@ -81,8 +81,18 @@ namespace Tests
             Assert.Equal(GamePrefs.CategoryAnswersDone.Sum(), GamePrefs.CategoryAnswersCorrect.Sum());
             Assert.Equal(won ? 5 : 4, GamePrefs.Gloves.Value);
 
+            // A booster animation still running as the scene changes holds up none in the next duel; there a wrong
+            // answer with an unused extra attempt (a distractor) still ends the round when the time runs out.
+            PlayersManager.Instance.AddMainAnimation(EquipmentList.Button);
             game.Do("click To Lobby", "wait 2");
             Assert.Equal("Lobby Scene", Scene);
+            game.Do("click Duel", "click Play", "wait 8");
+            PlayersManager.Instance.AddMainAnimation(EquipmentList.Button);
+            Assert.True(PlayersManager.Instance.MainAnimations[0].gameObject.activeSelf);
+            QuestionsManager.Instance.AnswerPressed((QuestionsManager.CorrectIndex + 1) % 4);
+            QuestionsManager.Instance.AddAttempt(1);
+            game.Do("wait 30");
+            Assert.Equal(1, GameManager.RoundsFinished);
         }
 
         [Fact]

@@ -64,6 +64,9 @@ namespace Tests
             }
             Assert.True(GamePrefs.ShopTutorialEnded && GamePrefs.HomeTutorialEnded && GamePrefs.NewQuestionTutorialEnded);
             Assert.True(Sent("ShopTutorialEnded") && Sent("HomeTutorialEnded") && Sent("AddingQuestionTutorialEnded"));
+            // Closing a panel shows no tutorial.
+            game.Do("click Reset Additional Tutorials", "click Menu New Question", "wait 12");
+            Assert.DoesNotContain("New Question Part", game.Look("Tutorial"));
         }
 
         [Fact]
@@ -163,12 +166,12 @@ namespace Tests
             var game = Game.Veteran();
             var menu = LobbyMenuManager.Instance;
             game.Do("click Menu Shop", "wait 1");
-            Assert.Equal("Panel Up", menu.MenuPanelAnims[1].played.Last());
+            Assert.Equal("Panel Up", menu.MenuPanelAnims[2].played.Last());
             game.Do("click Menu Options", "wait 1");
-            Assert.Equal("Panel Left Hide", menu.MenuPanelAnims[1].played.Last());
-            Assert.Equal("Panel Left Show", menu.MenuPanelAnims[4].played.Last());
+            Assert.Equal("Panel Left Hide", menu.MenuPanelAnims[2].played.Last());
+            Assert.Equal("Panel Left Show", menu.MenuPanelAnims[5].played.Last());
             game.Do("key Escape", "wait 1");
-            Assert.Equal("Panel Down", menu.MenuPanelAnims[4].played.Last());
+            Assert.Equal("Panel Down", menu.MenuPanelAnims[5].played.Last());
             Assert.False(menu.QuitApplicationWindow.activeSelf);
 
             game.Do("click Duel", "key Escape");
@@ -274,6 +277,7 @@ namespace Tests
 
             game.Do("click Home Slot 3");
             Assert.Equal(home.EquipmentLists[1].list.Count(b => b.Amount > 0), home.EquipmentLists[1].list.Count(b => b.IsSelected()));
+            Assert.DoesNotContain(home.EquipmentLists[0].list, b => b.IsSelected()); // a category slot offers no action booster
             game.Do("click Home Slot 3");
 
             GamePrefs.ActionBoosters[5] = 0;

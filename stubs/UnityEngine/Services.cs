@@ -14,18 +14,20 @@ namespace UnityEngine
         public static float time { get; private set; }
         public static float unscaledTime { get; private set; }
         public static float deltaTime { get; private set; }
+        public static float unscaledDeltaTime { get; private set; }
         public static float timeScale = 1f;
 
         internal static void Advance(float delta)
         {
             unscaledTime += delta;
+            unscaledDeltaTime = delta;
             deltaTime = delta * timeScale;
             time += deltaTime;
         }
 
         internal static void Reset()
         {
-            time = unscaledTime = deltaTime = 0;
+            time = unscaledTime = deltaTime = unscaledDeltaTime = 0;
             timeScale = 1f;
         }
     }

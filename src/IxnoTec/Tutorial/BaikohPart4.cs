@@ -91,6 +91,8 @@ namespace IxnoTec.Tutorial
 
         private void ShowHint(int roundDuration)
         {
+            if (MonoSingleton<GameController>.Instance.IsMoreCharactersUsed)
+                MonoSingleton<GameController>.Instance.TimerCounterChangedEvent.RemoveListener(ShowHint);
             if (roundDuration <= 20 && !MonoSingleton<GameController>.Instance.IsMoreCharactersUsed)
             {
                 MonoSingleton<GameController>.Instance.TimerCounterChangedEvent.RemoveListener(ShowHint);
