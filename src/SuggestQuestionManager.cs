@@ -93,7 +93,10 @@ public class SuggestQuestionManager : MonoBehaviour
             this.SetIconSprite(i, scroll_idx + i - 1);
         }
 
-        _categoryText.text = _categoryNames[scroll_idx];
+        if (_categoryNames != null)
+        {
+            _categoryText.text = _categoryNames[(scroll_idx + 12) % 12];
+        }
     }
 
     public void UpdateScroll()
@@ -234,7 +237,7 @@ public class SuggestQuestionManager : MonoBehaviour
         for (int i = 0; i < _answersDescriptions.Length; i++)
         {
             if(string.IsNullOrEmpty(_answersDescriptions[i]) 
-                || _answersDescriptions[i].Length >= ANSWER_MAX_LENGTH)
+                || _answersDescriptions[i].Length > ANSWER_MAX_LENGTH)
             {
                 answerOk = false;
                 break;
@@ -274,6 +277,8 @@ public class SuggestQuestionManager : MonoBehaviour
         if(error != null)
         {
             Debug.LogError(error);
+            _confirmWindow.SetActive(false);
+            return;
         }
 
         _confirmWindow.SetActive(false);
@@ -288,6 +293,11 @@ public class SuggestQuestionManager : MonoBehaviour
             _answers[i].Clear(_basicColor);
             _answers[i].EnableSelection();
         }
+    }
+
+    private void OnDestroy()
+    {
+        CategoriesStore.OnCategoriesInitialized -= OnCategoriesInited;
     }
 
     private void OnCategoriesInited()

@@ -89,7 +89,7 @@ namespace Tests
             game.Do("click Duel", "click Play", "wait 8");
             PlayersManager.Instance.AddMainAnimation(EquipmentList.Button);
             Assert.True(PlayersManager.Instance.MainAnimations[0].gameObject.activeSelf);
-            QuestionsManager.Instance.AnswerPressed((QuestionsManager.CorrectIndex + 1) % 4);
+            game.Do("click Answer " + ((QuestionsManager.CorrectIndex + 1) % 4 + 1));
             QuestionsManager.Instance.AddAttempt(1);
             game.Do("wait 30");
             Assert.Equal(1, GameManager.RoundsFinished);

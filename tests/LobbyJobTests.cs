@@ -382,7 +382,7 @@ namespace Tests
             game.Do("click Answer 3 Correct");
             Assert.DoesNotContain("(disabled)", game.Look("Send Question"));
 
-            game.Do("type Answer 2 Text " + new string('a', 50));
+            game.Do("type Answer 2 Text " + new string('a', 51));
             Assert.Contains("(disabled)", game.Look("Send Question"));
             game.Do("type Answer 2 Text 3", "type Question Text " + new string('?', 151));
             Assert.Contains("(disabled)", game.Look("Send Question"));
@@ -409,8 +409,19 @@ namespace Tests
             for (int i = 1; i <= 4; i++)
                 game.Do("type Answer " + i + " Text " + i);
             Assert.Contains("(disabled)", game.Look("Send Question"));
-            game.Do("click Answer 2 Correct", "click Send Question", "click Confirm Send", "wait 1");
+            // A send the master refuses keeps the form.
+            Game.Master.Users.Remove(GamePrefs.UserId, out var user);
+            game.Do("click Answer 2 Correct", "click Response OK", "click Send Question", "click Confirm Send", "wait 1");
+            Assert.DoesNotContain("Response OK", game.Look("New Question"));
+            Assert.Contains("[input] Question Text = \"Сколько ушей у кота?\"", game.Look("New Question"));
+            Game.Master.Users.Add(GamePrefs.UserId, user);
+            game.Do("click Send Question", "click Confirm Send", "wait 1");
             Assert.Equal(1, Game.Master.ProposedQuestions[1].RightAnswerIndex);
+
+            // A lobby built before the categories arrive, as a start in "Lobby Scene".
+            CategoriesStore.Init(null);
+            game.ReloadLobby();
+            Assert.DoesNotContain("SuggestQuestionManager", game.Log.ToString());
         }
 
         [Fact]
