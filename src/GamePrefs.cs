@@ -2,7 +2,7 @@ using System.Collections.Generic;
 
 using UnityEngine;
 
-using IxnoTec.Lib.СhameleonVariables;
+using IxnoTec.Lib.ChameleonVariables;
 
 public static class GamePrefs {
 
@@ -10,8 +10,8 @@ public static class GamePrefs {
 	public static string PlayerName;
 
     public static int CurrentAvatar;
-	public static IntСhameleon Coins;
-	public static IntСhameleon Gloves;
+	public static IntChameleon Coins;
+	public static IntChameleon Gloves;
     public static readonly int GlovesMax = 5;
 	public static long? GlovesTimer;
 

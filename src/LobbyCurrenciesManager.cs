@@ -1,4 +1,4 @@
-using IxnoTec.Lib.СhameleonVariables;
+using IxnoTec.Lib.ChameleonVariables;
 using IxnoTec.Lib.Util;
 using System.Collections;
 using System.Collections.Generic;
@@ -94,7 +94,7 @@ public class LobbyCurrenciesManager : MonoBehaviour
             GlovesText.text = ((mins <= 9) ? "0" : string.Empty) + mins + ":" + ((secs <= 9) ? "0" : string.Empty) + secs;
             yield return new WaitForSeconds(1);
         }
-        GamePrefs.Gloves = new IntСhameleon(GamePrefs.GlovesMax);
+        GamePrefs.Gloves = new IntChameleon(GamePrefs.GlovesMax);
         UpdateCurrencies();
     }
 
@@ -117,7 +117,7 @@ public class LobbyCurrenciesManager : MonoBehaviour
             }
             yield return new WaitForSeconds(1);
         }
-        GamePrefs.Gloves = new IntСhameleon(GamePrefs.GlovesMax);
+        GamePrefs.Gloves = new IntChameleon(GamePrefs.GlovesMax);
         UpdateCurrencies();
     }
 }

@@ -2,7 +2,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Barebones.MasterServer;
 using static Barebones.MasterServer.Msf;
-using IxnoTec.Lib.СhameleonVariables;
+using IxnoTec.Lib.ChameleonVariables;
 using IxnoTec.Lib.Util;
 using IxnoTec.Server.Modules;
 using IxnoTec.Protocol;
@@ -147,7 +147,7 @@ public class LobbySceneManager : MonoBehaviour
 
         if (GamePrefs.Gloves < GamePrefs.GlovesMax)
         {
-            GamePrefs.Gloves = new IntСhameleon(GamePrefs.GlovesMax);
+            GamePrefs.Gloves = new IntChameleon(GamePrefs.GlovesMax);
         }
 
         GamePrefs.ActionBoosters[0]++;

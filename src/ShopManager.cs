@@ -2,7 +2,7 @@ using System;
 using static Barebones.MasterServer.Msf;
 using UnityEngine;
 using IxnoTec.Lib.Model;
-using IxnoTec.Lib.СhameleonVariables;
+using IxnoTec.Lib.ChameleonVariables;
 using IxnoTec.Client;
 using IxnoTec.Client.Purchase;
 using IxnoTec.Protocol;
@@ -187,8 +187,8 @@ public class ShopManager : MonoBehaviour
             return;
         }
 
-        GamePrefs.Gloves = new IntСhameleon(user.Gloves);
-        GamePrefs.Coins = new IntСhameleon(user.Raccoons);
+        GamePrefs.Gloves = new IntChameleon(user.Gloves);
+        GamePrefs.Coins = new IntChameleon(user.Raccoons);
 
         GamePrefs.PlayerName = user.Username;
         GamePrefs.CurrentAvatar = user.AvatarId;

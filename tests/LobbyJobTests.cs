@@ -5,7 +5,7 @@ using System.Linq;
 using System.Text.RegularExpressions;
 using IxnoTec.Client;
 using IxnoTec.Client.Analytics;
-using IxnoTec.Lib.СhameleonVariables;
+using IxnoTec.Lib.ChameleonVariables;
 using IxnoTec.Lib.Util;
 using IxnoTec.Tutorial;
 using UnityEngine;
@@ -120,7 +120,7 @@ namespace Tests
         {
             var game = Game.Veteran();
             long now = Utils.GetCurrentTimestamp();
-            GamePrefs.Gloves = new IntСhameleon(2);
+            GamePrefs.Gloves = new IntChameleon(2);
             GamePrefs.GlovesTimer = now - 3700;
             LobbyCurrenciesManager.Instance.UpdateCurrencies();
             game.Do("wait 1");
@@ -129,7 +129,7 @@ namespace Tests
             Assert.Contains("[text] Gloves: 4", game.Look("Top Bar"));
             Assert.Equal(4, Game.User().Profile.Gloves);
 
-            GamePrefs.Gloves = new IntСhameleon(0);
+            GamePrefs.Gloves = new IntChameleon(0);
             GamePrefs.GlovesTimer = now - 60;
             LobbyCurrenciesManager.Instance.UpdateCurrencies();
             game.Do("wait 1");
@@ -212,7 +212,7 @@ namespace Tests
                 Assert.Equal((3, 300 - price), (Game.User().Boosters[3], Game.User().Profile.Raccoons));
                 Assert.Contains("Raccoons: " + (300 - price), game.Look("Top Bar"));
 
-                GamePrefs.Coins = new IntСhameleon(price - 1);
+                GamePrefs.Coins = new IntChameleon(price - 1);
                 game.Do("click Shop Item Bomb", "click Buy Item", "wait 1");
                 Assert.Equal(3, GamePrefs.ActionBoosters[3]);
                 Assert.Equal(3, Game.User().Boosters[3]);
@@ -316,7 +316,7 @@ namespace Tests
             Assert.Equal(new[] { "Незнакомец", "Кот,Лиса", "Сова,Панда", "Тигр" },
                 avatars.GetAvatarLists().Select(l => string.Join(",", l.Select(a => a.Name))));
 
-            GamePrefs.Coins = new IntСhameleon(600);
+            GamePrefs.Coins = new IntChameleon(600);
             Game.User().Profile.Raccoons = 600;
             game.Do("click Menu Home", "click Home Avatars Tab");
             LobbyAvatarManager.Instance.SetAvatarPurchase(1);
@@ -330,7 +330,7 @@ namespace Tests
             game.Do("click Equip Avatar", "wait 1");
             Assert.Equal((4, 4), (GamePrefs.CurrentAvatar, Game.User().Profile.AvatarId));
 
-            GamePrefs.Coins = new IntСhameleon(10);
+            GamePrefs.Coins = new IntChameleon(10);
             LobbyAvatarManager.Instance.SetAvatarPurchase(2);
             Assert.Matches(@"\[button\] Buy Avatar[^\n]*\(disabled\)", game.Look("Avatar Purchase"));
         }

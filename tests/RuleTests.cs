@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using Barebones.Networking;
 using IxnoTec.Lib.Util;
-using IxnoTec.Lib.СhameleonVariables;
+using IxnoTec.Lib.ChameleonVariables;
 using IxnoTec.Protocol;
 using IxnoTec.Server.Cache;
 using IxnoTec.Server.Database.Tables;
@@ -92,8 +92,8 @@ namespace Tests
         [Fact]
         public void ChameleonIntDoesIntArithmetic()
         {
-            var a = new IntСhameleon(7);
-            var b = new IntСhameleon(2);
+            var a = new IntChameleon(7);
+            var b = new IntChameleon(2);
             Assert.Equal(9, (a + b).Value);
             Assert.Equal(5, (a - b).Value);
             Assert.Equal(14, (a * b).Value);
@@ -106,7 +106,7 @@ namespace Tests
             b--;
             Assert.Equal((8, 1), (a.Value, b.Value));
             Assert.True(a > b && b < a && a >= 8 && 8 <= a && a == 8 && a != b && 2 > b);
-            Assert.Contains(new IntСhameleon(8), new HashSet<IntСhameleon> { a });
+            Assert.Contains(new IntChameleon(8), new HashSet<IntChameleon> { a });
             Assert.Equal("8", a.ToString());
         }
 

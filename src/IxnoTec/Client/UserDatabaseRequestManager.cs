@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using Barebones.MasterServer;
 using Barebones.Networking;
-using IxnoTec.Lib.СhameleonVariables;
+using IxnoTec.Lib.ChameleonVariables;
 using IxnoTec.Protocol;
 using IxnoTec.Server.Modules;
 using UnityEngine;
@@ -77,8 +77,8 @@ namespace IxnoTec.Client
 			GamePrefs.UserId = packet.UserId;
 			GamePrefs.PlayerName = packet.Username;
 			GamePrefs.CurrentAvatar = packet.AvatarId;
-			GamePrefs.Gloves = new IntСhameleon(packet.Gloves);
-			GamePrefs.Coins = new IntСhameleon(packet.Raccoons);
+			GamePrefs.Gloves = new IntChameleon(packet.Gloves);
+			GamePrefs.Coins = new IntChameleon(packet.Raccoons);
 
 			if (!string.IsNullOrEmpty(packet.BaikohTimer))
 				GamePrefs.BaikohTimer = Convert.ToInt64(packet.BaikohTimer);

@@ -1,5 +1,5 @@
 using Barebones.MasterServer;
-using IxnoTec.Lib.СhameleonVariables;
+using IxnoTec.Lib.ChameleonVariables;
 using UnityEngine;
 using UnityEngine.Advertisements;
 
@@ -21,7 +21,7 @@ namespace IxnoTec.Client.MainMenu {
                     Debug.Log("Ad was finished");
 #endif
                     Msf.Client.UserModule.UserWatchedAdvertisements(GamePrefs.UserId, (int gloves) => {
-                        GamePrefs.Gloves = new IntСhameleon(gloves);
+                        GamePrefs.Gloves = new IntChameleon(gloves);
                         LobbyCurrenciesManager.Instance.UpdateCurrencies();
                     });
 
