@@ -42,7 +42,7 @@ public class QuizRoomTerminator : MonoBehaviour {
 
     private void Start () {
         Instance = this;
-        Logger = NLog.LoggerFactory.GetLogger(GetType().Name);
+        Logger = NLog.LogManager.GetLogger(GetType().Name);
         history = new List<string>();
         room = QuizNetworkManager.Instance.GameRoom;
         timer = Time.time;

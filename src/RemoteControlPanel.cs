@@ -21,7 +21,7 @@ public class RemoteControlPanel : MonoBehaviour
 
     private void Awake()
     {
-        _logger = LoggerFactory.GetLogger(GetType().Name);
+        _logger = LogManager.GetLogger(GetType().Name);
     }
 
     private void Start()
