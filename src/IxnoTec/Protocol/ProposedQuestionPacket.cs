@@ -28,10 +28,9 @@ namespace IxnoTec.Protocol
             UserId = reader.ReadInt32();
             CategoryId = reader.ReadInt32();
             QuestionDescription = reader.ReadString();
-            string answers = reader.ReadString();
             // The answers cross the wire as one string built by JsonHelper.ArrayToJson, so they
             // are parsed back into an array before RightAnswerIndex, a single byte, is read.
-            Answers = JsonHelper.GetJsonArray<string>(answers);
+            Answers = JsonHelper.GetJsonArray<string>(reader.ReadString());
             RightAnswerIndex = reader.ReadByte();
         }
 
@@ -40,8 +39,7 @@ namespace IxnoTec.Protocol
             writer.Write(UserId);
             writer.Write(CategoryId);
             writer.Write(QuestionDescription);
-            string answers = JsonHelper.ArrayToJson<string>(Answers);
-            writer.Write(answers);
+            writer.Write(JsonHelper.ArrayToJson<string>(Answers));
             writer.Write(RightAnswerIndex);
         }
     }

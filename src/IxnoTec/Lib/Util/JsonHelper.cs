@@ -29,8 +29,7 @@ namespace IxnoTec.Lib.Util
             {
                 Array = array
             };
-            string json = JsonUtility.ToJson (wrapper);
-            return json;
+            return JsonUtility.ToJson (wrapper);
         }
 
         /// <summary>

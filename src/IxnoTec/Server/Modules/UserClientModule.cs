@@ -419,7 +419,7 @@ namespace IxnoTec.Server.Modules
                     Debug.LogError("UserWatchedAdvertisements error " + status);
                     return;
                 }
-                int addedGloves = (int)response.AsInt();
+                int addedGloves = response.AsInt();
 
                 callback.Invoke(addedGloves);
             });

@@ -157,7 +157,7 @@ namespace IxnoTec.Server.Database.Tables
 
 		public int Count
 		{
-			get { return ((ICollection<E>) _rows).Count; }
+			get { return _rows.Count; }
 		}
 
 		public bool IsReadOnly
@@ -167,48 +167,48 @@ namespace IxnoTec.Server.Database.Tables
 
 		public E this[int index]
 		{
-			get { return ((IList<E>) _rows)[index]; }
-			set { ((IList<E>) _rows)[index] = value; }
+			get { return _rows[index]; }
+			set { _rows[index] = value; }
 		}
 
 		public void RemoveAt(int index)
 		{
-			((IList<E>) _rows).RemoveAt(index);
+			_rows.RemoveAt(index);
 		}
 
 		public void Add(E item)
 		{
-			((ICollection<E>) _rows).Add(item);
+			_rows.Add(item);
 		}
 
 		public bool Remove(E item)
 		{
-			return ((ICollection<E>) _rows).Remove(item);
+			return _rows.Remove(item);
 		}
 
 		public int IndexOf(E item)
 		{
-			return ((IList<E>) _rows).IndexOf(item);
+			return _rows.IndexOf(item);
 		}
 
 		public void Insert(int index, E item)
 		{
-			((IList<E>) _rows).Insert(index, item);
+			_rows.Insert(index, item);
 		}
 
 		public void Clear()
 		{
-			((ICollection<E>) _rows).Clear();
+			_rows.Clear();
 		}
 
 		public bool Contains(E item)
 		{
-			return ((ICollection<E>) _rows).Contains(item);
+			return _rows.Contains(item);
 		}
 
 		public void CopyTo(E[] array, int arrayIndex)
 		{
-			((ICollection<E>) _rows).CopyTo(array, arrayIndex);
+			_rows.CopyTo(array, arrayIndex);
 		}
 
 		public IEnumerator<E> GetEnumerator()
@@ -233,33 +233,33 @@ namespace IxnoTec.Server.Database.Tables
 		
 		public object this[string key]
 		{
-			get { return ((IDictionary<string, object>) _fields)[key]; }
-			set { ((IDictionary<string, object>) _fields)[key] = value; }
+			get { return _fields[key]; }
+			set { _fields[key] = value; }
 		}
 
 		public int Size
 		{
-			get { return ((ICollection<KeyValuePair<string, object>>) _fields).Count; }
+			get { return _fields.Count; }
 		}
 
 		public ICollection<string> Keys
 		{
-			get { return ((IDictionary<string, object>) _fields).Keys; }
+			get { return _fields.Keys; }
 		}
 
 		public ICollection<object> Values
 		{
-			get { return ((IDictionary<string, object>) _fields).Values; }
+			get { return _fields.Values; }
 		}
 
 		public void Clear()
 		{
-			((ICollection<KeyValuePair<string, object>>) _fields).Clear();
+			_fields.Clear();
 		}
 
 		public bool ContainsKey(string key)
 		{
-			return ((IDictionary<string, object>) _fields).ContainsKey(key);
+			return _fields.ContainsKey(key);
 		}
 
 		public IEnumerator<KeyValuePair<string, object>> GetEnumerator()
