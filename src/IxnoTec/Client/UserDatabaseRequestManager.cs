@@ -250,8 +250,7 @@ namespace IxnoTec.Client
 
 		private static void LoadLobby()
 		{
-			AsyncOperation loadAsync = SceneLoader.LoadLobbySceneAsync();
-			LogoSceneController.Instance.AuthFinished(loadAsync);
+			LogoSceneController.Instance.AuthFinished(SceneLoader.LoadLobbySceneAsync());
 		}
 		
 		public static void SendUser()

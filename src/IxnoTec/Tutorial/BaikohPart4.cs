@@ -89,11 +89,11 @@ namespace IxnoTec.Tutorial
             BackgroundButton.onClick.RemoveListener(OnBackgroundClick);
         }
 
-        private void ShowHint(int roundDuration)
+        private void ShowHint(int secondsLeft)
         {
             if (MonoSingleton<GameController>.Instance.IsMoreCharactersUsed)
                 MonoSingleton<GameController>.Instance.TimerCounterChangedEvent.RemoveListener(ShowHint);
-            if (roundDuration <= 20 && !MonoSingleton<GameController>.Instance.IsMoreCharactersUsed)
+            if (secondsLeft <= 20 && !MonoSingleton<GameController>.Instance.IsMoreCharactersUsed)
             {
                 MonoSingleton<GameController>.Instance.TimerCounterChangedEvent.RemoveListener(ShowHint);
                 MoreCharactersHint.gameObject.SetActive(true);
