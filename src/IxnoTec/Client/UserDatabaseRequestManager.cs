@@ -5,7 +5,6 @@ using Barebones.Networking;
 using IxnoTec.Lib.ChameleonVariables;
 using IxnoTec.Protocol;
 using IxnoTec.Server.Modules;
-using UnityEngine;
 
 namespace IxnoTec.Client
 {
