@@ -117,7 +117,7 @@ public class ScrollSnapRect : MonoBehaviour, IBeginDragHandler, IEndDragHandler,
             {
                 for (int x = 0; x < PositionsMatrix.x; x++)
                 {
-                    TargetPositions.Add(new Vector2((float)x / Mathf.Max(PositionsMatrix.x - 1, 1), (float)y / Mathf.Max(PositionsMatrix.y - 1, 1)));
+                    TargetPositions.Add(new Vector2(x / Mathf.Max(PositionsMatrix.x - 1, 1), y / Mathf.Max(PositionsMatrix.y - 1, 1)));
                 }
             }
         }

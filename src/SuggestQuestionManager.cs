@@ -123,29 +123,29 @@ public class SuggestQuestionManager : MonoBehaviour
 
                 _categoryText.text = _categoryNames[idx];
             }
-            float num = 2f * ((float)this.scroll_idx - 13f * this.scroll_pos);
-            this.CategoriesRTs[1].localScale = Vector3.one * Mathf.Lerp(1f, 0.75f, Mathf.Abs(num));
-            if (num > 0f)
+            float offset = 2f * (this.scroll_idx - 13f * this.scroll_pos);
+            this.CategoriesRTs[1].localScale = Vector3.one * Mathf.Lerp(1f, 0.75f, Mathf.Abs(offset));
+            if (offset > 0f)
             {
-                this.CategoriesRTs[0].localScale = Vector3.one * Mathf.Lerp(0.75f, 1f, num);
-                this.CategoriesRTs[0].anchorMin = new Vector2(Mathf.Lerp(0f, 0.333300012f, num), 0f);
-                this.CategoriesRTs[0].anchorMax = new Vector2(Mathf.Lerp(0.333300012f, 0.6666f, num), 1f);
-                this.CategoriesRTs[1].anchorMin = new Vector2(Mathf.Lerp(0.333300012f, 0.6666f, num), 0f);
-                this.CategoriesRTs[1].anchorMax = new Vector2(Mathf.Lerp(0.6666f, 1f, num), 1f);
-                this.CategoriesRTs[2].localScale = Vector3.one * Mathf.Lerp(0.75f, 0f, 1.5f * num);
+                this.CategoriesRTs[0].localScale = Vector3.one * Mathf.Lerp(0.75f, 1f, offset);
+                this.CategoriesRTs[0].anchorMin = new Vector2(Mathf.Lerp(0f, 0.333300012f, offset), 0f);
+                this.CategoriesRTs[0].anchorMax = new Vector2(Mathf.Lerp(0.333300012f, 0.6666f, offset), 1f);
+                this.CategoriesRTs[1].anchorMin = new Vector2(Mathf.Lerp(0.333300012f, 0.6666f, offset), 0f);
+                this.CategoriesRTs[1].anchorMax = new Vector2(Mathf.Lerp(0.6666f, 1f, offset), 1f);
+                this.CategoriesRTs[2].localScale = Vector3.one * Mathf.Lerp(0.75f, 0f, 1.5f * offset);
                 this.CategoriesRTs[2].anchorMin = new Vector2(0.6666f, 0f);
                 this.CategoriesRTs[2].anchorMax = new Vector2(1f, 1f);
                 return;
             }
-            num = -num;
-            this.CategoriesRTs[0].localScale = Vector3.one * Mathf.Lerp(0.75f, 0f, 1.5f * num);
+            offset = -offset;
+            this.CategoriesRTs[0].localScale = Vector3.one * Mathf.Lerp(0.75f, 0f, 1.5f * offset);
             this.CategoriesRTs[0].anchorMin = new Vector2(0f, 0f);
             this.CategoriesRTs[0].anchorMax = new Vector2(0.333300012f, 1f);
-            this.CategoriesRTs[1].anchorMin = new Vector2(Mathf.Lerp(0.333300012f, 0f, num), 0f);
-            this.CategoriesRTs[1].anchorMax = new Vector2(Mathf.Lerp(0.6666f, 0.333300012f, num), 1f);
-            this.CategoriesRTs[2].localScale = Vector3.one * Mathf.Lerp(0.75f, 1f, num);
-            this.CategoriesRTs[2].anchorMin = new Vector2(Mathf.Lerp(0.6666f, 0.333300012f, num), 0f);
-            this.CategoriesRTs[2].anchorMax = new Vector2(Mathf.Lerp(1f, 0.6666f, num), 1f);
+            this.CategoriesRTs[1].anchorMin = new Vector2(Mathf.Lerp(0.333300012f, 0f, offset), 0f);
+            this.CategoriesRTs[1].anchorMax = new Vector2(Mathf.Lerp(0.6666f, 0.333300012f, offset), 1f);
+            this.CategoriesRTs[2].localScale = Vector3.one * Mathf.Lerp(0.75f, 1f, offset);
+            this.CategoriesRTs[2].anchorMin = new Vector2(Mathf.Lerp(0.6666f, 0.333300012f, offset), 0f);
+            this.CategoriesRTs[2].anchorMax = new Vector2(Mathf.Lerp(1f, 0.6666f, offset), 1f);
         }
 
     public void SendQuestion()

@@ -20,7 +20,7 @@ public class TimerScript : MonoBehaviour {
 
 	void Update () {
 		if (IsInvoking("Timer"))
-			TimerImage.fillAmount = 1 - (Time.time - timerStart) / (float)period;
+			TimerImage.fillAmount = 1 - (Time.time - timerStart) / period;
 	}
 
 	public void StartCountdown () {
