@@ -1,4 +1,4 @@
-// Jobs 8 (game and Baikoh tutorials), 23-25: matchmaking, the duel against the AI, Baikoh.
+// The game and Baikoh tutorials, matchmaking, the duel against the AI, Baikoh.
 using System.Linq;
 using System.Text.RegularExpressions;
 using IxnoTec.Lib.Util;

@@ -1,4 +1,4 @@
-// Jobs 8-22 and 29: the lobby, driven with the start's typed commands.
+// The lobby, driven with the start's typed commands.
 using System;
 using System.IO;
 using System.Linq;

@@ -1,4 +1,4 @@
-// Jobs 1-7 and 27: the start, the sign-ins, log out, the nickname, the master-start and client-connect screens.
+// The start, the sign-ins, log out, the nickname, the master-start and client-connect screens.
 using System.IO;
 using System.Reflection;
 using Barebones.MasterServer;

@@ -1,4 +1,4 @@
-// The rules the jobs rest on, each through the first commit's own code.
+// The rules the jobs rest on, each through the game's own code.
 using System.Collections.Generic;
 using System.IO;
 using Barebones.Networking;

@@ -1,4 +1,4 @@
-// Jobs 26, 27 and 29: the multiplayer duel's game server and client, the room's lifecycle, the master-start and
+// The multiplayer duel's game server and client, the room's lifecycle, the master-start and
 // client-connect screens, the admin counts panel and the object pool.
 using System.Linq;
 using System.Reflection;
@@ -117,7 +117,7 @@ namespace Tests
 
             game.Do("click Duel", "click Play");
             for (int i = 0; i < 50 && !(QuizNetworkManager.Instance && QuizNetworkManager.Instance.IsClientConnected()); i++)
-                Engine.Frame(0.1f);
+                Engine.Frame(Host.Commands.FrameStep);
             // The room's game server runs in its own process: here the test takes the client's access and adds its player.
             NetworkServer.RegisterHandler(UnetGameRoom.AccessMsgType,
                 m => NetworkServer.AddPlayerForConnection(m.conn, Object.Instantiate(QuizNetworkManager.Instance.playerPrefab), 0));

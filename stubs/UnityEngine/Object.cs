@@ -109,7 +109,7 @@ namespace UnityEngine
                 copy = CloneTree(source, map);
                 copy.name = source.name + "(Clone)";
                 foreach (var pair in map.ToList())
-                    if (pair.Key is Component c) CopyFields(c, (Component)pair.Value, map);
+                    if (pair.Key is Component c) CopyFields(c, pair.Value, map);
                 copy.transform.SetParent(parent, false);
             }
             finally { Engine.deferAwake--; }
