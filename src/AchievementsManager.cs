@@ -151,7 +151,7 @@ public class AchievementsManager : MonoBehaviour
             if (i % 3 == 0)
             {
                 // Create a new row
-                row = ((GameObject)Instantiate(RowPrefab, ScrollContent, false)).GetComponent<RectTransform>();
+                row = Instantiate(RowPrefab, ScrollContent, false).GetComponent<RectTransform>();
                 // Anchor row to top of scroll rect
                 row.anchorMin = new Vector2(0, anchoring.x);
                 row.anchorMax = new Vector2(1, anchoring.y);
@@ -159,7 +159,7 @@ public class AchievementsManager : MonoBehaviour
                 anchoring -= Vector2.one;
             }
             // Create the achievement item into row
-            ((GameObject)Instantiate(AchievementItemPrefab, row.transform, false))
+            Instantiate(AchievementItemPrefab, row.transform, false)
                 .GetComponent<AchievementsListItem>()
                 .Init(  // arguments: index, image, description
                     i,

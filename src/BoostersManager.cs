@@ -85,10 +85,10 @@ public class BoostersManager : MonoBehaviour
             switch ((EquipmentList)boosterIndex)
             {
                 case EquipmentList.Distractor:
-                    players[0].DistractorUsed(7);
+                    players[0].DistractorUsed((int)EquipmentList.Distractor);
                     break;
                 case EquipmentList.SuperDistractor:
-                    players[0].DistractorUsed(8);
+                    players[0].DistractorUsed((int)EquipmentList.SuperDistractor);
                     break;
             }
             
@@ -124,10 +124,10 @@ public class BoostersManager : MonoBehaviour
             switch ((EquipmentList)boosterIndex)
             {
                 case EquipmentList.Distractor:
-                    players[1].DistractorUsed(7);
+                    players[1].DistractorUsed((int)EquipmentList.Distractor);
                     break;
                 case EquipmentList.SuperDistractor:
-                    players[1].DistractorUsed(8);
+                    players[1].DistractorUsed((int)EquipmentList.SuperDistractor);
                     break;
             }
             
@@ -158,7 +158,7 @@ public class BoostersManager : MonoBehaviour
         {
             if (players[0].IsBoosterAvaliable(i))
             {
-                if (GamePrefs.Equipment[i] == 7 || GamePrefs.Equipment[i] == 8)
+                if (GamePrefs.Equipment[i] == (int)EquipmentList.Distractor || GamePrefs.Equipment[i] == (int)EquipmentList.SuperDistractor)
                 {
                     ButtonsScripts[i].SetCoverAlpha(active ? 0 : 0.5f);
                     ButtonsScripts[i].SetButtonActive(active);

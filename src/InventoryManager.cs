@@ -51,20 +51,20 @@ public class InventoryManager : MonoBehaviour
     /// </summary>
     public void UpdateAmounts()
     {
-        int[] actionBoosters = GamePrefs.ActionBoosters;
+        int[] boosters = GamePrefs.ActionBoosters;
         for (int i = 0; i < 9; i++)
         {
-            EquipmentLists[0].list[i].Amount = actionBoosters[i];
-            EquipmentLists[0].list[i].SetBooster(null, actionBoosters[i]);
-            EquipmentLists[0].list[i].SetCoverAlpha(actionBoosters[i] <= 0 ? 0.75f : 0);
+            EquipmentLists[0].list[i].Amount = boosters[i];
+            EquipmentLists[0].list[i].SetBooster(null, boosters[i]);
+            EquipmentLists[0].list[i].SetCoverAlpha(boosters[i] <= 0 ? 0.75f : 0);
         }
 
-        actionBoosters = GamePrefs.CategoryBoosters;
+        boosters = GamePrefs.CategoryBoosters;
         for (int i = 0; i < 12; i++)
         {
-            EquipmentLists[1].list[i].Amount = actionBoosters[i];
-            EquipmentLists[1].list[i].SetBooster(null, actionBoosters[i]);
-            EquipmentLists[1].list[i].SetCoverAlpha(actionBoosters[i] <= 0 ? 0.75f : 0);
+            EquipmentLists[1].list[i].Amount = boosters[i];
+            EquipmentLists[1].list[i].SetBooster(null, boosters[i]);
+            EquipmentLists[1].list[i].SetCoverAlpha(boosters[i] <= 0 ? 0.75f : 0);
         }
 
         var equipment = GamePrefs.Equipment;

@@ -39,12 +39,12 @@ public class LobbyStartManager : MonoBehaviour
 
 	public void UpdateInventoryScroll()
 	{
-		bool i = InventoryPanels [0].activeSelf;
-		bool d = BottomScroll.horizontalNormalizedPosition <= 0.5f;
-		if (i != d)
+		bool actionsPanelActive = InventoryPanels [0].activeSelf;
+		bool actionSlotsVisible = BottomScroll.horizontalNormalizedPosition <= 0.5f;
+		if (actionsPanelActive != actionSlotsVisible)
 		{
-			InventoryPanels [0].SetActive (d);
-			InventoryPanels [1].SetActive (!d);
+			InventoryPanels [0].SetActive (actionSlotsVisible);
+			InventoryPanels [1].SetActive (!actionSlotsVisible);
 			StartInventory.ResetSelections ();
 		}
 	}
